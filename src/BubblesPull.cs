@@ -1,0 +1,44 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Pool sized in the inspector. Positions get up to ±0.9 of jitter on x and y.
+/// </summary>
+public class BubblesPull : MonoBehaviour
+{
+    static List<BloodScript> ObjectList = new List<BloodScript>();
+    static int _curObjNum;
+    [SerializeField] private BloodScript Object;
+    [SerializeField] private int _pullSize;
+
+    static Vector3 _v3x = new Vector3(1, 0, 0);
+    static Vector3 _v3y = new Vector3(0, 1, 0);
+    static Vector3 _v3z = new Vector3(0, 0, 1);
+
+    void Start()
+    {
+        for (int i = 0; i < _pullSize; i++)
+        {
+            ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
+            ObjectList[i].gameObject.transform.parent = gameObject.transform;
+        }
+    }
+
+    /// <summary>
+    /// count + 1 bubbles per call. The pool must hold at least two, or indexing throws.
+    /// </summary>
+    public static void Spawn(int count, Vector3 pos)
+    {
+        for (int i = 0; i <= count; i++)
+        {
+            _curObjNum++;
+            ObjectList[_curObjNum].gameObject.SetActive(true);
+            ObjectList[_curObjNum].transform.position = pos + _v3x * Random.Range(-0.9f, 0.9f) + _v3y * Random.Range(-0.9f, 0.9f);
+            ObjectList[_curObjNum].Shot();
+            if (_curObjNum == ObjectList.Count - 1)
+            {
+                _curObjNum = 0;
+            }
+        }
+    }
+}
