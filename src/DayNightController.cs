@@ -145,8 +145,8 @@ public class DayNightController : MonoSingleton<DayNightController>
         this._currentSkyColor = Color.Lerp(this._previousSkyColor, this.CurrentDayPart.SkyColor, colorEffectValue);
         this._currentSkyBottomColor = Color.Lerp(this._previousSkyBottomColor, this.CurrentDayPart.SkyBottomColor, colorEffectValue);
         this._currentSpritesColor = Color.Lerp(this._previousSpritesColor, this.CurrentDayPart.SpritesColor, colorEffectValue);
-        // World1 always uses the static volcano colour for sprites, whatever the cycle computes.
-        var currentSpritesColor = MonoSingleton<LevelController>.Instance.CurrentWorld == World.World1 ? GameController.VolcanoColorStatic : this._currentSpritesColor;
+        // The volcano world always uses the static volcano colour for sprites, whatever the cycle computes.
+        var currentSpritesColor = MonoSingleton<LevelController>.Instance.CurrentWorld == Assets.Scripts.Game.WorldName.Volcano ? GameController.VolcanoColorStatic : this._currentSpritesColor;
 
         this._skyMaterial.SetColor(this._skyMaterialTargetColorPropertyId, this._currentSkyColor);
         this._skyMaterial.SetColor(this._skyMaterialBaseColorPropertyId, this._currentSkyBottomColor);

@@ -3,7 +3,6 @@ using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.GameData;
 using Assets.Scripts.UI;
 using TMPro;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using Assets.Scripts.Player.Spells;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.GameData;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,10 +1,5 @@
 using System.Collections.Generic;
-using Assets.Scripts.Player.Falcon;
 using Assets.Scripts.Services;
-using Assets.Scripts.Services.GameData;
-using Assets.Scripts.Services.ProductsServices;
-using Assets.Scripts.Services.Sound;
-using Assets.Scripts.Services.Sound.Players;
 using Assets.Scripts.Shop;
 using UnityEngine;
 using UnityEngine.UI;
@@ -16,8 +11,6 @@ using Assets.Scripts.Extentions;
 using Assets.Scripts.UI.Shop;
 using Assets.Scripts.UI;
 
-using WillHero.Sounds;
-using WillHero.Sounds.Handlers;
 
 /// <summary>
 /// Builds the shop grid from ShopItems.Data and opens or closes the shop from the start menu ("in")

@@ -1,5 +1,5 @@
 using Assets.Scripts.Extentions.SecureTypes;
-using Assets.Scripts.Services.GameData;
+using Assets.Scripts.Services;
 using TMPro;
 using UnityEngine;
 

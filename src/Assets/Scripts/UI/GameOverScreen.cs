@@ -1,5 +1,4 @@
 using Assets.Scripts.DailyQuests;
-using Assets.Scripts.ExternTools.AlvaraLibraries;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.PremiumPacks;
 using Assets.Scripts.Services;

@@ -3,8 +3,6 @@ using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
 using Assets.Scripts.Services;
 using Assets.Scripts.Services.ContentSharing;
-using Assets.Scripts.Services.ProductsServices;
-using Assets.Scripts.Stats;
 using Assets.Scripts.UI.Components;
 using TMPro;
 using UnityEngine;

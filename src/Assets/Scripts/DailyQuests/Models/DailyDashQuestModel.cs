@@ -1,4 +1,3 @@
-using Assets.Scripts.Services.GameData;
 
 namespace Assets.Scripts.DailyQuests.Models
 {

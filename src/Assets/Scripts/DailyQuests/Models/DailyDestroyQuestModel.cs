@@ -1,4 +1,3 @@
-using Assets.Scripts.Services.GameData;
 using UnityEngine;
 using Object = UnityEngine.Object;
 

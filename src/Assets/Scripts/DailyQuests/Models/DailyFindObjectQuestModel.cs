@@ -1,5 +1,4 @@
 using Assets.Scripts.Player.Weapons;
-using Assets.Scripts.Services.GameData;
 
 namespace Assets.Scripts.DailyQuests.Models
 {

@@ -1,7 +1,6 @@
 using System;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Extentions.SecureTypes;
-using Assets.Scripts.Services.GameData;
 
 namespace Assets.Scripts.DailyQuests.Models
 {

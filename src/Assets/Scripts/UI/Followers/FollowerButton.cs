@@ -2,7 +2,6 @@ using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Followers;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.Components;
-using Assets.Scripts.UI.Windows.Shop;
 using UnityEngine;
 
 namespace Assets.Scripts.UI.Followers

@@ -2,9 +2,7 @@ using Assets.Scripts.Extentions;
 using Assets.Scripts.Extentions.SecureTypes;
 using Assets.Scripts.PremiumPacks;
 using Assets.Scripts.Services.Ads;
-using Assets.Scripts.Services.GameData;
-using Assets.Scripts.Services.OfferService;
-using Assets.Scripts.UI.Ads;
+using Assets.Scripts.Services;
 using Assets.Scripts.UI.Windows;
 using UnityEngine;
 

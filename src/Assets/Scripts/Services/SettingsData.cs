@@ -1,0 +1,10 @@
+namespace Assets.Scripts.Services
+{
+    /// <summary>
+    /// The player's game options.
+    /// </summary>
+    public class SettingsData
+    {
+        public bool IsBloodTurnedOff => GameData.GetBool("Settings.IsBloodTurnedOff");
+    }
+}

@@ -1,0 +1,10 @@
+namespace Assets.Scripts.UI.LockedChests
+{
+    public enum LockedChestRarity
+    {
+        Tutorial,
+        Common,
+        Rare,
+        Epic
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerSharedCode.ProgressSaving
+{
+    public class GetGameProgressRequestModel
+    {
+        public string Id { get; set; }
+    }
+}

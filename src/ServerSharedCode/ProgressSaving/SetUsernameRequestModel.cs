@@ -1,0 +1,9 @@
+namespace ServerSharedCode.ProgressSaving
+{
+    public class SetUsernameRequestModel
+    {
+        public string Id { get; set; }
+
+        public string Username { get; set; }
+    }
+}
