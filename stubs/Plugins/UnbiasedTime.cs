@@ -5,53 +5,24 @@ using System;
 
 public class UnbiasedTime
 {
-    private static readonly object Sync = new object();
-    private static UnbiasedTime _instance;
-    private static TimeSpan _offset = TimeSpan.Zero;
+    private static readonly UnbiasedTime _instance = new UnbiasedTime();
 
     public static UnbiasedTime Instance
     {
-        get
-        {
-            lock (Sync)
-            {
-                if (_instance == null)
-                {
-                    _instance = new UnbiasedTime();
-                }
-
-                return _instance;
-            }
-        }
+        get { return _instance; }
     }
 
-    /// <summary>
-    /// How far the clock has been moved on from the machine's clock.
-    /// </summary>
-    public static TimeSpan Offset
-    {
-        get
-        {
-            lock (Sync)
-            {
-                return _offset;
-            }
-        }
-    }
+    /// <summary>How far the clock has been moved on from the machine's clock.</summary>
+    public static TimeSpan Offset { get; private set; }
 
-    /// <summary>
-    /// Stand-in only: the device clock moves on by the given seconds (time away from the game).
-    /// </summary>
+    /// <summary>Stand-in only: the device clock moves on by the given seconds (time away from the game).</summary>
     public static void MoveClock(double seconds)
     {
-        lock (Sync)
-        {
-            _offset += TimeSpan.FromSeconds(seconds);
-        }
+        Offset += TimeSpan.FromSeconds(seconds);
     }
 
     public DateTime Now()
     {
-        return DateTime.Now + Offset;
+        return DateTime.UtcNow.ToLocalTime() + Offset;
     }
 }

@@ -105,6 +105,8 @@ namespace Assets.Scripts.UI
             _startMenuScreen.gameObject.SetActive(true);
             _botPanel.SetActive(true);
             IsUiActive = true;
+            // The start menu waits for a tap anywhere to start the round.
+            GameController.IsGoButtonActive = true;
 
             // The quests button is there only while quests are; showing it makes it blink while a
             // quest is complete.

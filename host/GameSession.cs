@@ -1,0 +1,165 @@
+// The host's side of a running game: the data folder, the game-server stand-in, the two scenes,
+// the frames (60 per second of game time) and what a person and the device do: taps, clicks,
+// contacts reported by physics, the back key, going to the background, time away.
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GameServerStandIn;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using Client = Assets.Scripts.Services.ServerAPI.Client;
+
+namespace Host
+{
+    public sealed class GameSession : IDisposable
+    {
+        public const float FrameTime = 1f / 60f;
+
+        private GameServer _server;
+
+        /// <summary>Starts the game: PlayerPrefs in the data folder, the server stand-in, the scenes, the launcher.</summary>
+        public GameSession(string dataFolder, bool echoLog = true)
+        {
+            Engine.Reset();
+            Engine.EchoLog = echoLog;
+            DeviceClock.Install();
+            Application.SetPersistentDataPath(dataFolder);
+            UnityHelper.ExitRequested += Application.Quit;
+
+            _server = GameServer.Start();
+            PointClientAtServer(_server);
+
+            Prefabs.Register();
+            Engine.RegisterScene(Scenes.Launcher, LauncherScene.Build);
+            Engine.RegisterScene(Scenes.Main, MainScene.Build);
+            Engine.LoadScene(Scenes.Launcher, LoadSceneMode.Single);
+        }
+
+        public bool HasQuit
+        {
+            get { return Engine.QuitRequested; }
+        }
+
+        /// <summary>Sets the Client settings asset's server address to the stand-in and maps its routes there.</summary>
+        private static void PointClientAtServer(GameServer server)
+        {
+            var client = Client.Instance;
+            Func<string, string> field = name => (string)typeof(Client).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(client);
+            typeof(Client).GetField("_serverAdress", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(client, server.BaseAddress);
+            server.Map(field("_highscoresRequestProcessor") + field("_getHighscores"), RouteKind.GetHighscores);
+            server.Map(field("_highscoresRequestProcessor") + field("_setHighscore"), RouteKind.SetHighscore);
+            server.Map(field("_progressSavingRequestProcessor") + field("_getGameProgress"), RouteKind.GetGameProgress);
+            server.Map(field("_progressSavingRequestProcessor") + field("_setGameProgress"), RouteKind.SetGameProgress);
+            server.Map(field("_progressSavingRequestProcessor") + field("_setUsername"), RouteKind.SetUsername);
+        }
+
+        /// <summary>Game time passes: frames run, 60 a second.</summary>
+        public void Wait(float seconds)
+        {
+            var frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
+            for (var i = 0; i < frames && !HasQuit; i++)
+            {
+                Engine.RunFrame(FrameTime);
+            }
+        }
+
+        /// <summary>A touch begins over the named object, or over nothing (empty space).</summary>
+        public void Tap(string objectName = null, bool force = false)
+        {
+            var target = objectName == null ? null : Find(objectName);
+            Input.QueueTouch(target == null ? new GameObject[0] : new[] { target }, force);
+            Wait(FrameTime);
+        }
+
+        /// <summary>A UI click on the named object; false when nothing shown there takes clicks.</summary>
+        public bool Click(string objectName)
+        {
+            var handled = EventSystem.Click(Find(objectName));
+            Wait(FrameTime);
+            return handled;
+        }
+
+        public void Contact(string objectName, string otherName, ContactKind kind = ContactKind.Enter)
+        {
+            Engine.ReportContact(Find(objectName), Find(otherName), kind);
+            Wait(FrameTime);
+        }
+
+        public void Back()
+        {
+            Input.QueueKey(KeyCode.Escape);
+            Wait(FrameTime);
+        }
+
+        public void Pause()
+        {
+            Engine.ApplicationPause(true);
+        }
+
+        public void Resume()
+        {
+            Engine.ApplicationPause(false);
+            Wait(FrameTime);
+        }
+
+        /// <summary>The device clock moves on without frames (time away from the game).</summary>
+        public void Clock(double seconds)
+        {
+            DeviceClock.MoveOn(seconds);
+        }
+
+        public string Screen()
+        {
+            return ScreenPrinter.Print();
+        }
+
+        /// <summary>An object by hierarchy path (Root/Child/...) or by a unique name; shown objects win.</summary>
+        public GameObject Find(string nameOrPath)
+        {
+            var all = Engine.SceneRoots.SelectMany(Walk).ToArray();
+            var byPath = all.Where(g => PathOf(g) == nameOrPath || PathOf(g).EndsWith("/" + nameOrPath)).ToArray();
+            var candidates = byPath.Length > 0 ? byPath : all.Where(g => g.name == nameOrPath).ToArray();
+            var shown = candidates.Where(g => g.activeInHierarchy).ToArray();
+            var pick = shown.Length > 0 ? shown : candidates;
+            if (pick.Length == 0)
+            {
+                throw new ArgumentException("no object named '" + nameOrPath + "'");
+            }
+            if (pick.Length > 1)
+            {
+                throw new ArgumentException("'" + nameOrPath + "' names several objects: " + string.Join(", ", pick.Take(6).Select(PathOf)));
+            }
+            return pick[0];
+        }
+
+        internal static System.Collections.Generic.IEnumerable<GameObject> Walk(GameObject root)
+        {
+            yield return root;
+            foreach (Transform child in root.transform)
+            {
+                foreach (var g in Walk(child.gameObject))
+                {
+                    yield return g;
+                }
+            }
+        }
+
+        internal static string PathOf(GameObject go)
+        {
+            var parent = go.transform.parent;
+            return parent == null ? go.name : PathOf(parent.gameObject) + "/" + go.name;
+        }
+
+        public void Dispose()
+        {
+            UnityHelper.ExitRequested -= Application.Quit;
+            if (_server != null)
+            {
+                _server.Dispose();
+                _server = null;
+            }
+        }
+    }
+}

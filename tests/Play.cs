@@ -1,0 +1,31 @@
+// Steps a person takes that several tests share.
+using Host;
+
+namespace Tests
+{
+    public static class Play
+    {
+        public const string Hero = "Knight(Clone)";
+
+        /// <summary>A first session up to its first real round: the launcher gives way, a tap starts the
+        /// tutorial round, the hero reaches the start trigger, and 1.5 s later the round starts.</summary>
+        public static void ToFirstRound(GameSession game)
+        {
+            game.Wait(1);
+            game.Tap();
+            game.Wait(1);
+            game.Contact(Hero, "StartTrigger");
+            game.Wait(2);
+        }
+
+        /// <summary>Dashes: each tap on empty space moves the hero 4 units on.</summary>
+        public static void Dash(GameSession game, int times)
+        {
+            for (var i = 0; i < times; i++)
+            {
+                game.Tap();
+                game.Wait(0.3f);
+            }
+        }
+    }
+}
