@@ -41,8 +41,8 @@ namespace Host
             ClearUnset();
             var systems = Node("Systems").transform;
             var level = Node("Level").transform;
-            var canvas = UiNode("Canvas").transform;
-            var windows = UiNode("Windows").transform;
+            var canvas = Fill(UiNode("Canvas")).transform;
+            var windows = Fill(UiNode("Windows")).transform;
 
             // ------------------------------------------------------------ the scene's single objects
             var game = AddShared<GameController>("GameController");
@@ -238,11 +238,14 @@ namespace Host
             {
                 LeaveUnset(window, "_windowAnimator");
             }
-            var shopScreen = UiNode("ShopScreen", windows, false);
+            var shopScreen = Fill(UiNode("ShopScreen", windows, false));
             shopScreen.AddComponent<Animator>();
             var grid = UiNode("Grid", shopScreen.transform);
             ((RectTransform)grid.transform).sizeDelta = new Vector2(1200, 800);
-            var scaler = Set(Set(grid.AddComponent<GridScaler>(), "_grid", grid.AddComponent<GridLayoutGroup>()), "_rectTransform", grid.transform);
+            var cells = grid.AddComponent<GridLayoutGroup>();
+            cells.cellSize = new Vector2(220, 260);
+            cells.spacing = new Vector2(25, 20);
+            var scaler = Set(Set(grid.AddComponent<GridScaler>(), "_grid", cells), "_rectTransform", grid.transform);
             Set(scaler, "_parentRect", shopScreen.transform);
             Set(shop, "_startMenu", startMenu.gameObject);
             Set(shop, "_shopScreen", shopScreen);
@@ -294,6 +297,8 @@ namespace Host
 
             Wire(windows.gameObject);
             Wire(canvas.gameObject);
+            var watchAd = Set(Get(gameOver, "_watchAdButton"), "_format", "{0:00}:{1:00}:{2:00}");
+            ((TextMeshProUGUI)Get(watchAd, "_textLabel")).text = "Watch an ad";
 
             // ------------------------------------------------------------ the tutorial's controls
             Set(tutorial, "_content", UiNode("TutorialContent", windows).transform);
@@ -353,6 +358,16 @@ namespace Host
         private static T Field<T>(object target, string field)
         {
             return (T)Get(target, field);
+        }
+
+        /// <summary>A UI root or full-screen panel: stretched over its parent (the screen for a root).</summary>
+        private static GameObject Fill(GameObject go)
+        {
+            var rect = (RectTransform)go.transform;
+            rect.anchorMin = Vector2.zero;
+            rect.anchorMax = Vector2.one;
+            rect.sizeDelta = Vector2.zero;
+            return go;
         }
 
         private static Component Child(Transform parent, string name)

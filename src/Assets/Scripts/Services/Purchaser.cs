@@ -52,6 +52,11 @@ namespace Assets.Scripts.Services
             }
 
             GameData.HasSomethingPurchased = true;
+            // A character is sold under its own id.
+            if (GameSettings.CharactersList.Exists(c => c.Id == productId))
+            {
+                GameData.Characters.Collect(productId);
+            }
 
             var metadata = new ProductMetadata("USD", GetPrice(productId));
             PurchaseSucceeded.SafeInvoke(new Product(new ProductDefinition(productId), metadata));

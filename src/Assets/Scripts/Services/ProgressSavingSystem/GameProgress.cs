@@ -275,8 +275,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 			CopyData(byteArray, 41, BitConverter.GetBytes(CommonChestsCount));
 			CopyData(byteArray, 45, BitConverter.GetBytes(RareChestsCount));
 			CopyData(byteArray, 49, BitConverter.GetBytes(EpicChestsCount));
-			CopyData(byteArray, 53, BitConverter.GetBytes(IsChestsTutorialComplete));
-			CopyData(byteArray, 54, BitConverter.GetBytes(IsFollowersTutorialComplete));
+			CopyData(byteArray, 53, BitConverter.GetBytes(IsFollowersTutorialComplete));
+			CopyData(byteArray, 54, BitConverter.GetBytes(IsChestsTutorialComplete));
 			CopyData(byteArray, 55, BitConverter.GetBytes(IsQuestsTutorialComplete));
 			CopyData(byteArray, 56, BitConverter.GetBytes(IsReviveUsed));
 			CopyData(byteArray, 57, BitConverter.GetBytes(HasSomethingPurchased));
@@ -425,9 +425,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						AvailableSpells = GameData.Tower.AvailableSpellTypes,
 						TropicsHighscore = 0
 					};
-				// Revision 5 adds the chest counts and tutorial flags. Here the flags are read
-				// starting with IsFollowersTutorialComplete at 53, while ToByteArray writes
-				// IsChestsTutorialComplete at 53.
+				// Revision 5 adds the chest counts and tutorial flags, IsFollowersTutorialComplete
+				// at 53 and IsChestsTutorialComplete at 54.
 				case 5:
 					return new GameProgress
 					{
@@ -586,7 +585,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						TropicsHighscore = BitConverter.ToInt32(byteArray, 66),
 						SavedFollowers = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1, GameData.Followers.FollowerTypes).ToList(),
 						AvailableSpells = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1 + helmetsBinaryLength + 1, GameData.Tower.SpellTypes).ToList(),
-						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1 + helmetsBinaryLength + 1 + 1 + spellsBinaryLength, SerializableCharacters).Select(c => c.Id).ToList()
+						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1 + helmetsBinaryLength + 1 + spellsBinaryLength, SerializableCharacters).Select(c => c.Id).ToList()
 					};
 			}
 		}

@@ -21,21 +21,24 @@ namespace Assets.Scripts.UI.Components
             get { return _progress; }
         }
 
+        /// <summary>
+        /// Brought up to date first, since a hidden button runs no Update.
+        /// </summary>
         public bool IsFull
         {
-            get { return _isFull; }
+            get
+            {
+                Update();
+                return _isFull;
+            }
         }
 
-        protected override void Awake()
+        /// <summary>
+        /// Subscribed from the start, so a button never shown yet still knows whether it is full.
+        /// </summary>
+        protected FillableButton()
         {
-            base.Awake();
-            Progress.Changed += ProgressOnChanged;
-        }
-
-        protected override void OnDestroy()
-        {
-            base.OnDestroy();
-            Progress.Changed -= ProgressOnChanged;
+            _progress.Changed += ProgressOnChanged;
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using Assets.Scripts.PremiumPacks;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.Components;
 using Assets.Scripts.UI.Components.PremiumPacks;
+using Assets.Scripts.UI.Effects;
 using TMPro;
 using UnityEngine;
 
@@ -56,10 +57,26 @@ namespace Assets.Scripts.UI.Windows
             MonoSingleton<Purchaser>.Instance.BuyProductId(_description.ProductId, "premium_pack");
         }
 
+        /// <summary>
+        /// The bought pack is credited once: its helmet is collected, its rewards fly to their
+        /// counters, and it is offered no more.
+        /// </summary>
         private void PurchaserOnPurchaseSucceeded(string productId)
         {
             if (gameObject.activeSelf && productId == _description.ProductId)
             {
+                if (!string.IsNullOrEmpty(_description.HelmetId))
+                {
+                    GameData.Characters.Collect(_description.HelmetId);
+                }
+
+                foreach (var reward in _description.Resources)
+                {
+                    ResourcesSpawner.SpawnResourceElements(reward.ResourceType, reward.ResourceAmount,
+                        Mathf.CeilToInt(reward.ResourceAmount * 0.08f), (RectTransform)transform);
+                }
+
+                PremiumPackManager.SetPremiumPackAvailability(_description, false);
                 Hide(false);
             }
         }
