@@ -123,6 +123,9 @@ namespace Host
             game.TowerChestSpawn = Place("TowerChestSpawn", level, -1f, -3f);
             game.TutorialSpawn = Place("TutorialSpawn", level, -12f, -3f);
             game.Princess = Add<GirlScript>("Princess", level);
+            var girl = Add<SpriteRenderer>("Girl", game.Princess.transform);
+            girl.sprite = new Sprite { name = "Princess" };
+            Set(game.Princess, "_girl", girl.gameObject);
             Set(game, "_volcanoColor", new Color(1f, 0.6f, 0.5f, 1f));
             Set(game, "_defaultColor", Color.white);
             Set(game, "_piggyBankEarnedGoldMultiplier", 1.5f);
@@ -155,6 +158,7 @@ namespace Host
             Set(spawn, "_pirateSmallChestPref", Prefabs.PirateSmallChest);
             Set(spawn, "_pirateSmallChestSpawnProbability", 15f);
             Set(clouds, "_clouds", Enumerable.Range(0, 3).Select(i => (object)Add<Cloud>("Cloud" + i, clouds.transform)).ToArray());
+            Set(clouds, "_nightBaloons", new object[] { level.Find("Decorations").Find("NightBalloon").GetComponent<SpriteRenderer>() });
             heroTower.transform.position = new Vector3(-3, -3, 0);
             Set(heroTower, "_levels", Enumerable.Range(1, 3).Select(i => (object)Node("TowerLevel" + i, heroTower.transform)).ToArray());
             var peak = Add<TowerPeak>("TowerPeak", heroTower.transform);
@@ -164,14 +168,20 @@ namespace Host
             startTrigger.gameObject.AddComponent<Collider2D>().isTrigger = true;
             startTrigger.transform.position = new Vector3(-4, -3, 0);
             Add<ForVisibleTrigger>("VisibleZone", level).gameObject.AddComponent<Collider2D>().isTrigger = true;
+            // The traps stand on the level; touching one kills the hero, as a monster does.
             var press = Add<Press>("Press", level);
+            press.transform.position = new Vector3(30, 0, 0);
+            press.tag = "Monster";
             press.gameObject.AddComponent<Rigidbody2D>();
             press.IsIdle = true;
             press.IdleTimeout = 2;
             press.DownTimeout = 1;
             press.LiftSpeed = 2;
             Place("Floor", level, 0, -4).tag = "Floor";
-            Set(Set(Add<SawController>("Saw", level), "_pauseTop", 1f), "_pauseBot", 1f).gameObject.AddComponent<Animator>();
+            var saw = Set(Set(Add<SawController>("Saw", level), "_pauseTop", 1f), "_pauseBot", 1f);
+            saw.gameObject.AddComponent<Animator>();
+            saw.transform.position = new Vector3(40, -3, 0);
+            saw.tag = "Monster";
 
             // ------------------------------------------------------------ the start menu and HUD
             canvas.gameObject.AddComponent<CanvasScaler>();
@@ -209,7 +219,11 @@ namespace Host
             Set(ui, "_findingLabel", Add<TextMeshProUGUI>("FindingLabel", finding.transform));
             Set(ui, "_armorWindowContent", ArmorWindow(windows, tutorial, ui, levelController));
             Add<HeartsPanel>("Hearts", canvas);
-            Add<ScrollInterface>("ScrollInterface", canvas);
+            var scrollInterface = Add<ScrollInterface>("ScrollInterface", canvas);
+            var flash = Add<Image>("FlashImage", scrollInterface.transform);
+            flash.gameObject.AddComponent<Animator>();
+            Set(scrollInterface, "_flashImage", flash);
+            Set(scrollInterface, "_beacon", Add<Image>("Beacon", scrollInterface.transform).gameObject);
             Add<ScrollButton>("ScrollButton", canvas);
             var progress = Add<RoundProgressView>("RoundProgress", canvas);
             var progressPanel = UiNode("RoundProgressPanel", progress.transform, false).transform;
@@ -345,6 +359,7 @@ namespace Host
                 scrollPart.gameObject.SetActive(false);
             }
             coinImage.SetActive(false);
+            ((Component)Get(ui, "_bestScore")).gameObject.SetActive(false);
             ((Component)Get(ui, "_piggyBankBonus")).gameObject.SetActive(false);
             ((GameObject)Get(tutorial, "_questsHintContainer")).SetActive(false);
             ((Component)Get(tutorial, "_content")).transform.SetAsLastSibling();

@@ -152,6 +152,7 @@ namespace Host
                 bless._particles = Add<ParticleSystem>("BlessParticles", bless.transform);
                 bless.LightRay = Node("LightRay", bless.transform);
                 bless.LightRay.AddComponent<SpriteRenderer>();
+                bless.LightRay.AddComponent<Animator>();
                 bless.MaxCombo = 10f;
             }
             if (name == "Samurai")
@@ -190,6 +191,7 @@ namespace Host
         {
             var go = Node(name, _root);
             go.AddComponent<Collider2D>().isTrigger = true;
+            go.AddComponent<SpriteRenderer>().sprite = new Sprite { name = name };
             return go;
         }
 

@@ -121,7 +121,8 @@ public class CharacterController : MonoBehaviour
     private void Move(float distance)
     {
         CachedTransform.position += new Vector3(distance, 0, 0);
-        Dist = CachedTransform.position.x - _startX;
+        // Rounded so that float steps do not make a 4-unit dash 4.0000005 and earn two points.
+        Dist = Mathf.RoundToInt((CachedTransform.position.x - _startX) * 1000f) / 1000f;
     }
 
     private void InputManagerOnTouchStarted(GameObject[] touchedObjects)
@@ -222,7 +223,6 @@ public class CharacterController : MonoBehaviour
     public void Revive()
     {
         IsDead = false;
-        GameData.Tutorial.IsReviveUsed = true;
         if (_invulnerabilityEffect)
         {
             Destroy(_invulnerabilityEffect);

@@ -161,9 +161,8 @@ public class GameController : MonoSingleton<GameController>
         // Energy is credited after every round and once at startup. Unsubscribing in OnDestroy
         // keeps the static event from calling a destroyed instance.
         RoundFinished += UpdateEnergy;
-        UpdateEnergy();
-
         GameData.Resources.Energy.Changed += EnergyOnChanged;
+        UpdateEnergy();
 
         Assets.Scripts.StatisticsTracker.Initialize();
     }
@@ -188,9 +187,7 @@ public class GameController : MonoSingleton<GameController>
 
     void Start()
     {
-        // The stored value is written as a float but read back as an int, so a fractional Version
-        // compares against a truncated number.
-        if (PlayerPrefs.GetInt("Version", 0) < Version)
+        if (PlayerPrefs.GetFloat("Version", 0) < Version)
         {
             PlayerPrefs.SetFloat("Version", Version);
             GameSettings.IsRateButtonPressed = false;
@@ -411,19 +408,15 @@ public class GameController : MonoSingleton<GameController>
 
             if (GameData.Resources.NextEnergyRestoreTime != null)
             {
-                // A positive secondsPassed means the stored restore moment is already behind us,
-                // and that overrun is taken off the next period. A negative value means a restore
-                // is still pending, so the schedule is left alone.
+                // A positive secondsPassed means the stored restore moment is already behind us;
+                // UpdateEnergy has paid a unit per whole period of it, so only the rest is taken
+                // off the next period. A negative value means a restore is still pending, so the
+                // schedule is kept and only the notification moves.
                 double secondsPassed = (UnbiasedTime.Instance.Now() - GameData.Resources.NextEnergyRestoreTime.Value).TotalSeconds;
 
-                if (secondsPassed < 0)
-                {
-                    return;
-                }
-
-                // If the overrun is longer than a whole period, energyRestorePeriodLeft becomes
-                // negative and the new restore time lands in the past.
-                energyRestorePeriodLeft -= (float)secondsPassed;
+                energyRestorePeriodLeft = secondsPassed < 0
+                    ? (float)-secondsPassed
+                    : energyRestorePeriodLeft - (float)(secondsPassed % GameSettings.EnergyRestorePeriod);
             }
 
             GameData.Resources.NextEnergyRestoreTime = UnbiasedTime.Instance.Now().AddSeconds(energyRestorePeriodLeft);
@@ -432,10 +425,10 @@ public class GameController : MonoSingleton<GameController>
             // full-energy notification is ever queued.
             MonoSingleton<PushNotifications>.Instance.CancelNotification(PushNotificationId.EnergyRestoredCompletely);
 
-            // Energy minus the cap is zero or less here, so this offset moves the notification
-            // time back from NextEnergyRestoreTime, not forward.
+            // Energy is full when the last missing unit arrives, Max - Energy - 1 periods after the
+            // next one.
             MonoSingleton<PushNotifications>.Instance.RegisterNotification(PushNotificationId.EnergyRestoredCompletely, _energyRestoredKey,
-                GameData.Resources.NextEnergyRestoreTime.Value.AddSeconds((GameData.Resources.Energy.Value - GameSettings.MaxEnergyCount) * GameSettings.EnergyRestorePeriod), 0);
+                GameData.Resources.NextEnergyRestoreTime.Value.AddSeconds((GameSettings.MaxEnergyCount - GameData.Resources.Energy.Value - 1) * GameSettings.EnergyRestorePeriod), 0);
         }
         else
         {

@@ -121,6 +121,15 @@ public class LevelController : MonoSingleton<LevelController>
 
         if (PreviousBlock)
         {
+            // The monsters that MonstersDestroy left standing go with their block.
+            foreach (var spawnPoint in PreviousBlock.SpawnPointList)
+            {
+                if (spawnPoint.Monster)
+                {
+                    Destroy(spawnPoint.Monster);
+                }
+            }
+
             Destroy(PreviousBlock.gameObject);
         }
 

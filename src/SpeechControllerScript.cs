@@ -40,8 +40,7 @@ public class SpeechControllerScript : MonoBehaviour
             HeroLastCriesStatic.Add(HeroLastCries[i]);
         }
 
-        // The bound is Count - 1, so the last ork clip is never copied.
-        for (int i = 0; i < OrkLastCries.Count - 1; i++)
+        for (int i = 0; i < OrkLastCries.Count; i++)
         {
             OrkLastCriesStatic.Add(OrkLastCries[i]);
         }
@@ -57,6 +56,11 @@ public class SpeechControllerScript : MonoBehaviour
         if (_mockeryTimer > 0)
         {
             _mockeryTimer -= Time.deltaTime;
+        }
+
+        if (_lastCryTimer > 0)
+        {
+            _lastCryTimer -= Time.deltaTime;
         }
     }
 
@@ -96,13 +100,9 @@ public class SpeechControllerScript : MonoBehaviour
         return null;
     }
 
-    /// <summary>
-    /// Gated by the taunt timer, not _lastCryTimer, so a recent taunt suppresses the cry.
-    /// _lastCryTimer is set but never counts down.
-    /// </summary>
     public static string MonsterLastCry()
     {
-        if (_tauntTimer <= 0)
+        if (_lastCryTimer <= 0)
         {
             txt = MonsterPainSpeeches[Random.Range(0, MonsterPainSpeeches.Length)];
             _lastCryTimer = _lastCryTimout;

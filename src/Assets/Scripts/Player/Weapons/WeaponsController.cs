@@ -55,9 +55,9 @@ namespace Assets.Scripts.Player.Weapons
             foreach (var weapon in _availableWeapons)
             {
                 // Copies are made in Awake so that Start and Initialize find them, in the same
-                // order as _availableWeapons.
+                // order as _availableWeapons; each keeps its local offset on the hero.
                 var newWeapon = Instantiate(weapon);
-                newWeapon.transform.SetParent(transform);
+                newWeapon.transform.SetParent(transform, false);
                 _weapons.Add(newWeapon);
             }
         }
