@@ -55,12 +55,13 @@ namespace Host
             server.Map(field("_progressSavingRequestProcessor") + field("_setUsername"), RouteKind.SetUsername);
         }
 
-        /// <summary>Game time passes: frames run, 60 a second.</summary>
+        /// <summary>Game time passes: frames run, 60 a second, and the device clock moves on with them.</summary>
         public void Wait(float seconds)
         {
             var frames = Math.Max(1, (int)Math.Round(seconds / FrameTime));
             for (var i = 0; i < frames && !HasQuit; i++)
             {
+                DeviceClock.MoveOn(FrameTime);
                 Engine.RunFrame(FrameTime);
             }
         }
@@ -115,9 +116,17 @@ namespace Host
             return ScreenPrinter.Print();
         }
 
-        /// <summary>An object by hierarchy path (Root/Child/...) or by a unique name; shown objects win.</summary>
+        /// <summary>An object by hierarchy path (Root/Child/...) or by a unique name; shown objects win;
+        /// "name[n]" is the n-th shown object of that name, in screen order.</summary>
         public GameObject Find(string nameOrPath)
         {
+            var bracket = nameOrPath.LastIndexOf('[');
+            if (bracket > 0 && nameOrPath.EndsWith("]"))
+            {
+                var shownOnes = Engine.SceneRoots.SelectMany(Walk).Where(g => g.activeInHierarchy && g.name == nameOrPath.Substring(0, bracket)).ToArray();
+                var n = int.Parse(nameOrPath.Substring(bracket + 1, nameOrPath.Length - bracket - 2));
+                return n >= 1 && n <= shownOnes.Length ? shownOnes[n - 1] : throw new ArgumentException("no shown object '" + nameOrPath + "'");
+            }
             var all = Engine.SceneRoots.SelectMany(Walk).ToArray();
             var byPath = all.Where(g => PathOf(g) == nameOrPath || PathOf(g).EndsWith("/" + nameOrPath)).ToArray();
             var candidates = byPath.Length > 0 ? byPath : all.Where(g => g.name == nameOrPath).ToArray();

@@ -75,7 +75,13 @@ namespace Host
             var adventures = AddShared<AdventuresWindow>("AdventuresWindow", windows, false);
             AddShared<PermissionsExplanationWindow>("PermissionsExplanationWindow", windows, false);
             var revive = AddShared<ReviveOffer>("ReviveOffer", gameOver.transform, false);
-            AddShared<NotEnoughCrownsScreen>("NotEnoughCrownsScreen", windows, false);
+            var notEnough = AddShared<NotEnoughCrownsScreen>("NotEnoughCrownsScreen", windows, false);
+            foreach (var resource in new[] { "Coins", "Crowns", "Stars" })
+            {
+                var label = Add<TextMeshProUGUI>("NotEnough" + resource, notEnough.transform);
+                label.text = "Not enough " + resource.ToLowerInvariant();
+                Set(notEnough, "_" + resource.ToLowerInvariant(), label.gameObject);
+            }
             var lastMoments = Add<LastMoments>("LastMoments", gameOver.transform);
             lastMoments.gameObject.AddComponent<Animator>();
 
@@ -194,11 +200,17 @@ namespace Host
             var convert = Add<ConvertWindow>("ConvertWindow", windows, false);
             Btn("RedeemButton", startMenu.transform, () => convert.gameObject.SetActive(true));
             Btn("CloseConvertWindowButton", convert.transform, convert.CloseWindow);
-            Set(chestPanel, "_slotPrefab", Prefabs.ChestSlot);
+            Set(Set(chestPanel, "_slotPrefab", Prefabs.ChestSlot), "_slotsCount", 3);
+            Set(chestWindow, "_unlockButton", Btn("UnlockButton", chestWindow.transform, null));
+            Set(chestWindow, "_unlockButtonLabel", Add<TextLocalizator>("UnlockButtonLabel", Field<Button>(chestWindow, "_unlockButton").transform));
             Set(chestPanel, "_slotsContainer", UiNode("Slots", chestPanel.transform).transform);
             Set(ui, "_botPanel", UiNode("BotPanel", canvas));
             Set(ui, "_dailyQuestsButton", questsButton);
             var currencies = Add<CurrenciesController>("Currencies", canvas);
+            Set(currencies, "_crownsValueLabel", Add<TextMeshProUGUI>("CrownsValueLabel", currencies.transform));
+            Set(currencies, "_starsValueLabel", Add<TextMeshProUGUI>("StarsValueLabel", currencies.transform));
+            Set(gameOver, "_crowns", Field<TextMeshProUGUI>(currencies, "_crownsValueLabel").gameObject);
+            Set(gameOver, "_starsText", Get(currencies, "_starsValueLabel"));
             Set(ui, "_currencyPanel", currencies.gameObject);
             var coinImage = UiNode("CoinImage", canvas);
             Set(ui, "_coinImage", coinImage);
@@ -239,6 +251,7 @@ namespace Host
                 LeaveUnset(window, "_windowAnimator");
             }
             var shopScreen = UiNode("ShopScreen", windows, false);
+            shopScreen.transform.SetSiblingIndex(1);
             shopScreen.AddComponent<Animator>();
             var grid = UiNode("Grid", shopScreen.transform);
             ((RectTransform)grid.transform).sizeDelta = new Vector2(1200, 800);
@@ -258,6 +271,7 @@ namespace Host
             var shopClose = Btn("ShopCloseButton", shopScreen.transform, shop.HideShop);
             Set(gameOver, "_centralButtonsContainer", UiNode("CentralButtons", gameOver.transform));
             Btn("OpenShopButton", Field<GameObject>(gameOver, "_centralButtonsContainer").transform, () => shop.ShowShop("over"));
+            Set(gameOver, "_openShareLastMomentsButton", Add<ButtonComponent>("ShareButton", Field<GameObject>(gameOver, "_centralButtonsContainer").transform));
 
             var kingsClose = CloseButton(kingsChestWindow);
             var questRewardClose = CloseButton(questRewardWindow);
@@ -319,6 +333,7 @@ namespace Host
             Set(tutorial, "_openFollowersWindowButton", followerButton);
             Set(tutorial, "_closeFollowersWindowButton", Get(followersWindow, "_closeButton"));
             Set(tutorial, "_FollowersGameobjec", followerButton.gameObject);
+            Field<KingRewardButton>(gameOver, "_kingRewardButton").gameObject.AddComponent<Button>().onClick.AddListener(kingsChestWindow.Show);
             Set(tutorial, "_startAdventure", Get(adventures, "_startButton"));
 
             foreach (var root in new[] { systems, level, game.transform, tutorial.transform })
@@ -328,9 +343,9 @@ namespace Host
             Wire(windows.gameObject);
 
             // ------------------------------------------------------------ what the scene starts with hidden
-            foreach (var piece in new[] { "_restartButton", "_openShareLastMomentsButton", "_openLeaderboardButton", "_kingRewardButton", "_buySkinButton",
+            foreach (var piece in new[] { "_restartButton", "_openLeaderboardButton", "_kingRewardButton", "_buySkinButton",
                 "_rateButton", "_followUsButton", "_buyPiggyBankButton", "_watchAdButton", "_dailyCrownsOffer", "_noAdButton", "_testDriveButtonsContainer",
-                "_centralButtonsContainer", "_premiumPacksView", "_crown", "_crowns", "_star", "_starsText", "_currencyBack", "_lastMoments" })
+                "_centralButtonsContainer", "_premiumPacksView", "_crown", "_star", "_currencyBack", "_lastMoments" })
             {
                 var value = Get(gameOver, piece);
                 ((value as Component)?.gameObject ?? (GameObject)value).SetActive(false);
@@ -347,6 +362,7 @@ namespace Host
             coinImage.SetActive(false);
             ((Component)Get(ui, "_piggyBankBonus")).gameObject.SetActive(false);
             ((GameObject)Get(tutorial, "_questsHintContainer")).SetActive(false);
+            notEnough.transform.SetAsLastSibling();
             ((Component)Get(tutorial, "_content")).transform.SetAsLastSibling();
         }
 
@@ -382,14 +398,14 @@ namespace Host
             Add<TextMeshProUGUI>(name, parent).text = text;
         }
 
-        /// <summary>A window's close button that is also a plain button with an animator (for the tutorial).</summary>
+        /// <summary>A window's close button that is also a plain button with an animator (for the tutorial),
+        /// whose listeners run before the window hides.</summary>
         private static GameObject CloseButton(Window window)
         {
-            var close = Add<ButtonComponent>("CloseButton", window.transform);
-            close.gameObject.AddComponent<Button>();
-            close.gameObject.AddComponent<Animator>();
-            Set(window, "_closeButton", close);
-            return close.gameObject;
+            var close = Add<Button>("CloseButton", window.transform).gameObject;
+            close.AddComponent<Animator>();
+            Set(window, "_closeButton", close.AddComponent<ButtonComponent>());
+            return close;
         }
 
         private static RewardInformation Reward(ResourceType type, int amount)
@@ -441,6 +457,7 @@ namespace Host
             {
                 window.SetActive(false);
                 level.Zoom(false);
+                tutorial.LaunchTutorial();
             }));
             return (RectTransform)content.transform;
         }

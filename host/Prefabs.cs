@@ -104,8 +104,19 @@ namespace Host
 
             ShopItem = Ui<ShopItem>("ShopItem");
             FollowersWindowItem = Ui<FollowersWindowItem>("FollowersWindowItem");
+            var available = UiNode("AvailableBackground", FollowersWindowItem.transform);
+            Set(Set(FollowersWindowItem, "_availableBackground", available), "_selectionToggle", Ui<ToggleComponent>("SelectionToggle", available.transform));
+            var buy = Ui<ButtonComponent>("BuyButton", FollowersWindowItem.transform);
+            Set(Set(FollowersWindowItem, "_buyButton", buy), "_buyPriceLabel", Ui<TextMeshProUGUI>("BuyPriceLabel", buy.transform));
             ChestSlot = Ui<ChestSlot>("ChestSlot");
-            Set(ChestSlot, "_backgrounds", new object[] { "Empty", "Occupied", "UnlockInProgress", "Unlocked" }.Select(n => (object)UiNode(n + "Background", ChestSlot.transform)).ToArray());
+            var backgrounds = new[] { "Empty", "Occupied", "UnlockInProgress", "Unlocked" }.Select(n => Ui<Image>(n + "Background", ChestSlot.transform).gameObject).ToArray();
+            Set(ChestSlot, "_backgrounds", backgrounds.Cast<object>().ToArray());
+            Set(ChestSlot, "_occupiedTitle", Ui<TextLocalizator>("OccupiedTitle", backgrounds[1].transform));
+            var priceGroup = UiNode("UnlockPriceGroup", ChestSlot.transform);
+            Set(Set(ChestSlot, "_unlockPriceGroup", priceGroup), "_unlockPrice", Ui<TextMeshProUGUI>("UnlockPrice", priceGroup.transform));
+            var free = Ui<TextMeshProUGUI>("FreeUnlockLabel", ChestSlot.transform);
+            free.text = "Free";
+            Set(ChestSlot, "_freeUnlockLabel", free.gameObject);
             Set(ChestSlot, "_adButton", Ui<ChestSlotAdButton>("AdButton", ChestSlot.transform));
             DailyQuestView = Ui<DailyQuestView>("DailyQuestView");
             Coin = Flying("CoinIcon");
@@ -115,6 +126,8 @@ namespace Host
             {
                 Wire(item.gameObject);
             }
+            ((GameObject)Get(ChestSlot, "_flash")).AddComponent<Animator>();
+            ((Image)Get(ChestSlot, "_chest")).gameObject.AddComponent<Animator>();
             foreach (var toggle in FollowersWindowItem.GetComponentsInChildren<ToggleComponent>(true))
             {
                 toggle.gameObject.AddComponent<Animator>();

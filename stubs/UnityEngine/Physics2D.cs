@@ -58,7 +58,14 @@ namespace UnityEngine
 
     public class Collider2D : Behaviour
     {
-        public bool isTrigger { get; set; }
+        [SerializeField]
+        private bool m_IsTrigger;
+
+        public bool isTrigger
+        {
+            get { return m_IsTrigger; }
+            set { m_IsTrigger = value; }
+        }
 
         /// <summary>A collider standing for an object that has none, for a contact message.</summary>
         internal static Collider2D Detached(GameObject owner)

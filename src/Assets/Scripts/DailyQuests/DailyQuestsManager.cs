@@ -124,7 +124,7 @@ namespace Assets.Scripts.DailyQuests
         /// </summary>
         private static void GameControllerOnRoundFinished()
         {
-            foreach (var model in _models.Where(m => m != null))
+            foreach (var model in DailyQuestsModels.Where(m => m != null))
             {
                 model.ApplyProgress();
             }

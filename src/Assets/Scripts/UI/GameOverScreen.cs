@@ -70,6 +70,7 @@ namespace Assets.Scripts.UI
             _shareLastMomentsWindow.Closed += ShareLastMomentsWindowOnClosed;
             _openLeaderboardButton.Click += OpenLeaderboardButtonOnClick;
             _restartButton.Click += RestartButtonOnClick;
+            _openShareLastMomentsButton.Click += ShareButtonOnClick;
             UnityHelper.NoADEvent += NoADClose;
         }
 
@@ -78,6 +79,7 @@ namespace Assets.Scripts.UI
             _shareLastMomentsWindow.Closed -= ShareLastMomentsWindowOnClosed;
             _openLeaderboardButton.Click -= OpenLeaderboardButtonOnClick;
             _restartButton.Click -= RestartButtonOnClick;
+            _openShareLastMomentsButton.Click -= ShareButtonOnClick;
             UnityHelper.NoADEvent -= NoADClose;
         }
 

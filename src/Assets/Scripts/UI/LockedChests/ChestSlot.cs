@@ -184,6 +184,10 @@ namespace Assets.Scripts.UI.LockedChests
                 GameData.Resources.Coins.Value -= Description.UnlockPrice;
                 GameController.Coins = GameData.Resources.Coins.Value;
             }
+            else
+            {
+                GameData.Tutorial.IsFreeLockedChestUsed = true;
+            }
 
             // The unlock end time is stored as an absolute moment from UnbiasedTime. Progress can
             // then be rebuilt from saved data after a restart instead of from a running timer.
@@ -316,6 +320,15 @@ namespace Assets.Scripts.UI.LockedChests
             _isInitialSlotAppearance = false;
         }
 
+        protected override void OnDestroy()
+        {
+            base.OnDestroy();
+            if (State != null)
+            {
+                State.Changed -= StateOnChanged;
+            }
+        }
+
         private void StateOnChanged(SlotState slotState)
         {
             UpdateState();
@@ -325,6 +338,7 @@ namespace Assets.Scripts.UI.LockedChests
         {
             SlotIndex = slotIndex;
             State = GameData.LockedChests.GetChestSlotState(slotIndex);
+            State.Changed += StateOnChanged;
             // Empty slots have no rarity stored, so Description is loaded only for occupied slots.
             if (State != SlotState.Empty)
             {

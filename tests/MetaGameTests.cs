@@ -1,0 +1,326 @@
+// Jobs 13 to 20: the meta game (locked chests, quests, followers, shop, currencies, tutorial flows,
+// game over, sharing), run as a person plays it through the host.
+using System.Linq;
+using Assets.Scripts.Game;
+using Assets.Scripts.Services;
+using Assets.Scripts.Services.ContentSharing;
+using Assets.Scripts.Tutorial;
+using Assets.Scripts.UI.LockedChests;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+    public class MetaGameTests
+    {
+        /// <summary>The first round, with the hero off the start trigger as it dashes away.</summary>
+        private static void ToFirstRound(GameSession game)
+        {
+            Play.ToFirstRound(game);
+            game.Contact(Play.Hero, "StartTrigger", ContactKind.Exit);
+        }
+
+        /// <summary>The hero runs into a monster (dashing on until one is ahead); the game-over screen is up 1 s later.</summary>
+        private static void Die(GameSession game)
+        {
+            for (var i = 0; i < 20 && Object.FindObjectOfType<Monster>() == null; i++)
+            {
+                Play.Dash(game, 1);
+            }
+            Object.FindObjectOfType<Monster>().name = "Killer";
+            game.Contact(Play.Hero, "Killer");
+            game.Wait(1.5f);
+        }
+
+        /// <summary>A tap starts a round with a few dashes; the hero dies and the player restarts.</summary>
+        private static void Round(GameSession game, int dashes = 3)
+        {
+            game.Tap();
+            game.Wait(0.5f);
+            Play.Dash(game, dashes);
+            Die(game);
+            game.Click("RestartButton");
+            game.Wait(1);
+        }
+
+        /// <summary>Dashes on until a locked chest lies ahead, runs into it, dies and restarts.</summary>
+        private static void GatherChest(GameSession game)
+        {
+            for (var i = 0; i < 100 && Object.FindObjectOfType<LockedChestPickup>() == null; i++)
+            {
+                Play.Dash(game, 1);
+            }
+            game.Contact(Play.Hero, Object.FindObjectOfType<LockedChestPickup>().name);
+            Die(game);
+            game.Click("RestartButton");
+            game.Wait(1);
+        }
+
+        /// <summary>The first round, whose first block holds the tutorial chest.</summary>
+        private static void ToStartMenuWithTutorialChest(GameSession game)
+        {
+            ToFirstRound(game);
+            GatherChest(game);
+        }
+
+        [Fact]
+        public void ChestsUnlockOneAtATimeForTheirPriceAndForceTouchStartsTheFreeTutorialUnlock()
+        {
+            FreshGame.Play(game =>
+            {
+                ToStartMenuWithTutorialChest(game);
+                game.Tap();
+                game.Wait(0.5f);
+                GatherChest(game);
+                var price = ChestPanel.Instance.Slots.ElementAt(1).Description.UnlockPrice;
+                Assert.Contains("UnlockPrice \"" + price + "\"", game.Screen());
+
+                game.Tap("ChestSlot0", force: true);
+                game.Wait(0.5f);
+                Assert.True(GameData.Tutorial.IsFreeLockedChestUsed);
+                Assert.Contains("UnlockInProgressBackground", game.Screen());
+                game.Click("ChestSlot1");
+                game.Click("UnlockButton");
+                Assert.Contains("ParallelChestUnlockWindow", game.Screen());
+
+                game.Pause();
+                game.Clock(20);
+                game.Resume();
+                game.Wait(0.5f);
+                Assert.DoesNotContain("ParallelChestUnlockWindow", game.Screen());
+                game.Click("ChestSlot1");
+                game.Click("UnlockButton");
+                Assert.Contains("NotEnoughCoins \"Not enough coins\"", game.Screen());
+                Assert.Equal(0, (int)GameData.Resources.Coins.Value);
+            });
+        }
+
+        [Fact]
+        public void QuestsCountDashesUpToTheirTargetBlinkAndAFinishedQuestGivesItsReward()
+        {
+            FreshGame.Play(game =>
+            {
+                // Which quests are dealt is random: the player holds these three.
+                foreach (var quest in new[] { 1, 2, 5 }.Select((id, slot) => new { id, slot }))
+                {
+                    GameData.DailyQuests.SetQuestId(quest.slot, quest.id);
+                }
+                ToFirstRound(game);
+                Die(game);
+                game.Click("RestartButton");
+                game.Wait(1);
+                Round(game, 52);
+
+                Assert.Contains("QuestsButton (Blinking)", game.Screen());
+                game.Click("QuestsButton");
+                var screen = game.Screen();
+                Assert.Contains("ProgressLabel \"50/50\"", screen);
+                Assert.Contains("ProgressLabel \"0/3\"", screen);
+                game.Click("AdditionalButton[2]");
+                Assert.Contains("NotEnoughCrowns \"Not enough crowns\"", game.Screen());
+                var coins = (int)GameData.Resources.Coins.Value;
+                game.Click("AdditionalButton[1]");
+                game.Wait(2);
+                Assert.Contains("DailyQuestRewardWindow", game.Screen());
+                Assert.Equal(coins + 100, (int)GameData.Resources.Coins.Value);
+                Assert.Equal(2, game.Screen().Split("DailyQuestView(Clone)").Length - 1);
+            });
+        }
+
+        [Fact]
+        public void FollowersAreBoughtForStarsAfterConfirmationAndTheToggleSelectsThem()
+        {
+            FreshGame.Play(game =>
+            {
+                // Stars come from rare chests and quests only: the player has saved up 60.
+                GameData.Resources.Stars.Value = 60;
+                game.Wait(1);
+                game.Click("FollowerButton");
+                var screen = game.Screen();
+                Assert.Contains("PrincessItem", screen);
+                Assert.Contains("BuyPriceLabel \"50\"", screen);
+                game.Click("FayItem/BuyButton");
+                game.Click("MainButton");
+                Assert.Contains("NotEnoughStars \"Not enough stars\"", game.Screen());
+                game.Click("NotEnoughCrownsScreen/CloseButton");
+
+                game.Click("FalconItem/BuyButton");
+                Assert.Equal(60, (int)GameData.Resources.Stars.Value);
+                game.Click("MainButton");
+                Assert.Equal(10, (int)GameData.Resources.Stars.Value);
+                game.Click("FalconItem/AvailableBackground/SelectionToggle");
+                Assert.Contains("Icon [image FalconIconButton]", game.Screen());
+                game.Click("FalconItem/AvailableBackground/SelectionToggle");
+                Assert.Contains("NoFollowerIcon", game.Screen());
+                Assert.Null(GameData.Followers.SelectedFollowerType.Value);
+            });
+        }
+
+        [Fact]
+        public void ShopSellsCoinsForCrownsAfterConfirmationAndSendsCrownPacksToTheStore()
+        {
+            FreshGame.Play(game =>
+            {
+                // Crowns come a few at a time from the king's chest: the player has saved up 30.
+                GameData.Resources.Crowns.Value = 30;
+                game.Wait(1);
+                game.Click("ShopButton");
+                Assert.Equal(5, game.Screen().Split("ShopItem(Clone)").Length - 1);
+                game.Click("ShopItem(Clone)[3]");
+                game.Click("BuyItemConfirmationDialog/ShopItem");
+                Assert.Equal(10, (int)GameData.Resources.Crowns.Value);
+                game.Wait(2);
+                Assert.Equal(500, (int)GameData.Resources.Coins.Value);
+                game.Click("ShopItem(Clone)[3]");
+                game.Click("BuyItemConfirmationDialog/ShopItem");
+                Assert.Contains("NotEnoughCrowns \"Not enough crowns\"", game.Screen());
+
+                game.Click("ShopItem(Clone)[1]");
+                Assert.Contains("Purchase of crowns_pack_small was not paid", Engine.LogEntries.Last());
+                Assert.Equal(10, (int)GameData.Resources.Crowns.Value);
+                game.Click("KingRewardButton");
+                Assert.Contains("KingsChestWindow", game.Screen());
+                game.Click("KingsChestWindow/CloseButton");
+                game.Click("ShopCloseButton");
+                Assert.Contains("TapToStart", game.Screen());
+            });
+        }
+
+        [Fact]
+        public void CrownLabelFollowsTheStoredCrownsWithASoundOnGains()
+        {
+            FreshGame.Play(game =>
+            {
+                game.Wait(1);
+                var sounds = game.Find("UiAudioManager/AudioSource").GetComponent<AudioSource>().Played;
+                Assert.Contains("CrownsValueLabel \"0\"", game.Screen());
+                game.Click("ShopButton");
+                game.Click("KingRewardButton");
+                game.Wait(2);
+                Assert.Contains("CrownsValueLabel \"5\"", game.Screen());
+                Assert.Contains(sounds, clip => clip.name == "CollectCurrencySound");
+            });
+        }
+
+        [Fact]
+        public void TutorialLeadsThroughTheFreeChestItsTimerAndRewardOnToTheHelmetsAndTheKingsShop()
+        {
+            FreshGame.Play(game =>
+            {
+                ToStartMenuWithTutorialChest(game);
+                Assert.Contains("FreeUnlockLabel \"Free\"", game.Screen());
+                game.Click("ChestSlot0");
+                game.Click("UnlockButton");
+                Assert.Equal(TutorialStage.LockedChestInProgress, GameData.TutorialStage);
+                Assert.Contains("RemainingTimeLabel \"0:00:09\"", game.Screen());
+                game.Wait(10.5f);
+                Assert.Contains("UnlockedBackground", game.Screen());
+
+                var coins = (int)GameData.Resources.Coins.Value;
+                game.Click("ChestSlot0");
+                Assert.Contains("RewardsLabel \"+100 Coins\"", game.Screen());
+                game.Click("CloseButton");
+                game.Wait(1);
+                Assert.Equal(coins + 100, (int)GameData.Resources.Coins.Value);
+                game.Click("HelmetsButton");
+                game.Wait(2);
+                game.Click("VikingHelmet");
+                game.Click("UseHelmetButton");
+                Assert.Equal(TutorialStage.None, GameData.TutorialStage);
+                game.Click("CloseHelmetsButton");
+
+                // With another chest in a slot and no king's chest taken yet, the king's shop is next.
+                game.Tap();
+                game.Wait(0.5f);
+                GatherChest(game);
+                Assert.Equal(TutorialStage.KingsShop, GameData.TutorialStage);
+                game.Click("ShopButton");
+                game.Click("KingRewardButton");
+                game.Click("KingsChestWindow/CloseButton");
+                Assert.Contains("TutorialContent\n    ShopCloseButton", game.Screen());
+                game.Click("ShopCloseButton");
+                Assert.Equal(5, (int)GameData.Resources.Crowns.Value);
+                Assert.Equal(TutorialStage.Quests, GameData.TutorialStage);
+            });
+        }
+
+        [Fact]
+        public void FollowersTutorialHighlightsInsideTheFollowersWindowOnceThePrincessIsSaved()
+        {
+            FreshGame.Play(game =>
+            {
+                ToFirstRound(game);
+                Play.Dash(game, 100);
+                game.Wait(12);
+                Assert.Contains("Text \"Princess saved!\"", game.Screen());
+                game.Click("ShareLastMomentsWindow/CloseButton");
+                game.Wait(1);
+                Assert.Equal(TutorialStage.Followers, GameData.TutorialStage);
+
+                game.Click("FollowerButton");
+                game.Wait(1);
+                game.Click("FollowerButton");
+                Assert.Contains("TutorialContent\n    SelectionToggle", game.Screen());
+                game.Click("SelectionToggle[1]");
+                game.Click("TutorialContent/CloseButton");
+                Assert.True(GameData.IsFollowersTutorialComplete);
+                Assert.Contains("Icon [image PrincessIconButton]", game.Screen());
+            });
+        }
+
+        [Fact]
+        public void GameOverAfterTheFifthSessionShowsBestScoreAndCurrenciesWithAtMostOneOfferAndRestartHidesThem()
+        {
+            FreshGame.Play(game =>
+            {
+                ToFirstRound(game);
+                Die(game);
+                game.Click("RestartButton");
+                game.Wait(1);
+                for (var i = 0; i < 4; i++)
+                {
+                    Round(game);
+                }
+                game.Tap();
+                game.Wait(0.5f);
+                Play.Dash(game, 3);
+                Die(game);
+
+                var offers = new[] { "KingRewardButton", "TestDriveButtons", "BuySkinButton", "BuyPiggyBankButton", "NoAdButton", "PremiumPacksView",
+                    "DailyCrownsOffer", "WatchAdButton", "LastMoments", "DailyQuestsWindow" };
+                var screen = game.Screen();
+                Assert.Contains("RestartButton", screen);
+                Assert.Contains("BestScore\n    ScoreLabel", screen);
+                Assert.True(game.Find("GameOverScreen/CurrencyBack").activeInHierarchy);
+                Assert.True(offers.Count(screen.Contains) <= 1);
+                game.Click("RestartButton");
+                game.Wait(1);
+                screen = game.Screen();
+                Assert.DoesNotContain("RestartButton", screen);
+                Assert.DoesNotContain(offers, screen.Contains);
+                Assert.Contains("TapToStart", screen);
+            });
+        }
+
+        [Fact]
+        public void ShareButtonOfTheGameOverOpensTheLastMomentsAndHandsTheLastFrameToTheShareSheet()
+        {
+            FreshGame.Play(game =>
+            {
+                ToFirstRound(game);
+                Play.Dash(game, 3);
+                Die(game);
+                game.Click("ShareButton");
+                Assert.Contains("HighscoreLabel \"" + GameController.Points + "\"", game.Screen());
+                Assert.NotEmpty(FramesRecorder.Instance.Frames);
+                game.Click("ShareLastMomentsWindow/ShareButton");
+                Assert.NotNull(SharingManager.Instance.LastSharedImage);
+                Assert.Same(FramesRecorder.Instance.LastFrame, SharingManager.Instance.LastSharedImage);
+                game.Click("ShareLastMomentsWindow/CloseButton");
+                game.Wait(1);
+                Assert.Contains("RestartButton", game.Screen());
+            });
+        }
+    }
+}
