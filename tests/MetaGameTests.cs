@@ -14,13 +14,6 @@ namespace Tests
 {
     public class MetaGameTests
     {
-        /// <summary>The first round, with the hero off the start trigger as it dashes away.</summary>
-        private static void ToFirstRound(GameSession game)
-        {
-            Play.ToFirstRound(game);
-            game.Contact(Play.Hero, "StartTrigger", ContactKind.Exit);
-        }
-
         /// <summary>The hero runs into a monster (dashing on until one is ahead); the game-over screen is up 1 s later.</summary>
         private static void Die(GameSession game)
         {
@@ -60,7 +53,7 @@ namespace Tests
         /// <summary>The first round, whose first block holds the tutorial chest.</summary>
         private static void ToStartMenuWithTutorialChest(GameSession game)
         {
-            ToFirstRound(game);
+            Play.ToFirstRound(game);
             GatherChest(game);
         }
 
@@ -106,7 +99,7 @@ namespace Tests
                 {
                     GameData.DailyQuests.SetQuestId(quest.slot, quest.id);
                 }
-                ToFirstRound(game);
+                Play.ToFirstRound(game);
                 Die(game);
                 game.Click("RestartButton");
                 game.Wait(1);
@@ -250,7 +243,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToFirstRound(game);
+                Play.ToFirstRound(game);
                 Play.Dash(game, 100);
                 game.Wait(12);
                 Assert.Contains("Text \"Princess saved!\"", game.Screen());
@@ -274,7 +267,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToFirstRound(game);
+                Play.ToFirstRound(game);
                 Die(game);
                 game.Click("RestartButton");
                 game.Wait(1);
@@ -308,7 +301,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToFirstRound(game);
+                Play.ToFirstRound(game);
                 Play.Dash(game, 3);
                 Die(game);
                 game.Click("ShareButton");

@@ -1,5 +1,6 @@
 // Steps a person takes that several tests share.
 using Host;
+using UnityEngine;
 
 namespace Tests
 {
@@ -8,7 +9,8 @@ namespace Tests
         public const string Hero = "Knight(Clone)";
 
         /// <summary>A first session up to its first real round: the launcher gives way, a tap starts the
-        /// tutorial round, the hero reaches the start trigger, and 1.5 s later the round starts.</summary>
+        /// tutorial round, the hero reaches the start trigger, and 1.5 s later the round starts, the hero
+        /// off the trigger it left.</summary>
         public static void ToFirstRound(GameSession game)
         {
             game.Wait(1);
@@ -16,6 +18,7 @@ namespace Tests
             game.Wait(1);
             game.Contact(Hero, "StartTrigger");
             game.Wait(2);
+            game.Contact(Hero, "StartTrigger", ContactKind.Exit);
         }
 
         /// <summary>Dashes: each tap on empty space moves the hero 4 units on.</summary>

@@ -88,7 +88,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Assert.DoesNotContain("TapToStart", game.Screen());
                 Play.Dash(game, 16);
                 var hero = GameController.PlayerCharacter;
@@ -107,7 +107,7 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 GameData.Characters.Unlock("PiggyBank");
-                ToRound(game);
+                Play.ToFirstRound(game);
                 for (var i = 0; i < 50 && GameController.Coins < 3; i++)
                 {
                     Play.Dash(game, 1);
@@ -136,7 +136,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Die(game);
                 Assert.DoesNotContain("ReviveOffer", game.Screen());
                 NextRound(game);
@@ -161,7 +161,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Play.Dash(game, 3);
                 Die(game);
                 Assert.Equal(3, GameData.GetWorldHighscore(WorldName.Summerland));
@@ -188,7 +188,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 for (var i = 0; i < 2; i++)
                 {
                     Die(game);
@@ -236,7 +236,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Die(game);
                 OfferTestDrive(game, "Viking");
                 game.Click("TestDriveButton0");
@@ -261,7 +261,7 @@ namespace Tests
             var folder = FreshGame.NewDataFolder();
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Die(game);
                 OfferTestDrive(game, "Viking");
                 game.Click("TestDriveButton0");
@@ -280,7 +280,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Play.Dash(game, 100);
                 game.Wait(11);
                 Assert.Contains("Princess saved!", game.Screen());
@@ -305,7 +305,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 var balloon = game.Find("NightBalloon").GetComponent<SpriteRenderer>();
                 var hills = game.Find("Hills").GetComponent<SpriteRenderer>();
                 var dayColor = hills.color;
@@ -329,7 +329,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 var saw = game.Find("Saw").GetComponent<Animator>().CurrentState;
                 game.Wait(1.1f);
                 Assert.NotEqual(saw, game.Find("Saw").GetComponent<Animator>().CurrentState);
@@ -353,7 +353,7 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 GameData.Tower.TakeSpell(SpellType.Fireball);
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Assert.Contains("ScrollImage [image FireballIcon]", game.Screen());
                 Assert.Contains("Beacon", game.Screen());
                 Play.Dash(game, 4);
@@ -378,7 +378,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Play.Dash(game, 3);
                 Die(game);
                 game.Wait(1.5f);
@@ -429,7 +429,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 GameData.Resources.Energy.Value = 2;
                 game.Clock(650);
                 Die(game);
@@ -446,7 +446,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                ToRound(game);
+                Play.ToFirstRound(game);
                 Assert.Equal(3, SpeechControllerScript.OrkLastCriesStatic.Count);
                 Play.Dash(game, 4);
                 Assert.NotNull(SpawnController.AllMonsters.FirstOrDefault(m => m.GetComponentInChildren<TextMeshProUGUI>(true).gameObject.activeSelf));
@@ -486,13 +486,6 @@ namespace Tests
         private static void InSeconds(double seconds, System.DateTime moment)
         {
             Assert.InRange((moment - UnbiasedTime.Instance.Now()).TotalSeconds, seconds - 5, seconds);
-        }
-
-        /// <summary>The first round, with the hero off the start trigger it left.</summary>
-        private static void ToRound(GameSession game)
-        {
-            Play.ToFirstRound(game);
-            game.Contact(Play.Hero, "StartTrigger", ContactKind.Exit);
         }
 
         /// <summary>The hero runs into the saw; the round ends and its screen has come.</summary>
