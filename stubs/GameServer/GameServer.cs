@@ -4,10 +4,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 using System.Threading;
 
 namespace GameServerStandIn
@@ -23,525 +25,116 @@ namespace GameServerStandIn
 
     public sealed class GameServer : IDisposable
     {
-        private readonly HttpListener _listener;
-        private readonly Thread _loop;
-        private readonly object _sync = new object();
+        private readonly HttpListener _listener = new HttpListener();
         private readonly Dictionary<string, RouteKind> _routes = new Dictionary<string, RouteKind>();
-        private readonly Dictionary<string, Dictionary<string, int>> _highscores =
-            new Dictionary<string, Dictionary<string, int>>();
+        private readonly Dictionary<string, int> _highscores = new Dictionary<string, int>();
         private readonly Dictionary<string, byte[]> _progress = new Dictionary<string, byte[]>();
         private readonly Dictionary<string, string> _usernames = new Dictionary<string, string>();
-        private bool _disposed;
 
-        private GameServer(HttpListener listener, int port)
+        private GameServer()
         {
-            _listener = listener;
-            Port = port;
-            BaseAddress = "http://127.0.0.1:" + port + "/";
-            _loop = new Thread(Serve);
-            _loop.IsBackground = true;
-            _loop.Name = "game server";
-            _loop.Start();
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            BaseAddress = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port + "/";
+            probe.Stop();
+            _listener.Prefixes.Add(BaseAddress);
+            _listener.Start();
+            new Thread(Serve) { IsBackground = true }.Start();
         }
-
-        public int Port { get; private set; }
 
         public string BaseAddress { get; private set; }
 
-        /// <summary>
-        /// Listens on http://127.0.0.1:port/; port 0 picks a free port.
-        /// </summary>
-        public static GameServer Start(int port = 0)
+        /// <summary>Listens on 127.0.0.1 at a free port.</summary>
+        public static GameServer Start()
         {
-            var attempts = port == 0 ? 5 : 1;
-            for (var attempt = 1; ; attempt++)
-            {
-                var chosen = port == 0 ? FindFreePort() : port;
-                var listener = new HttpListener();
-                listener.Prefixes.Add("http://127.0.0.1:" + chosen + "/");
-                try
-                {
-                    listener.Start();
-                    return new GameServer(listener, chosen);
-                }
-                catch (HttpListenerException)
-                {
-                    listener.Close();
-                    if (attempt >= attempts)
-                    {
-                        throw;
-                    }
-                }
-            }
+            return new GameServer();
         }
 
-        /// <summary>
-        /// Answers requests to the path (as joined by the Client: processor + route) as the given
-        /// route. A leading '/' is optional.
-        /// </summary>
+        /// <summary>Answers requests to the path (processor + route, as the Client joins them) as the route.</summary>
         public void Map(string path, RouteKind kind)
         {
-            lock (_sync)
-            {
-                _routes[NormalizePath(path)] = kind;
-            }
+            _routes["/" + path.TrimStart('/')] = kind;
         }
 
         public void Dispose()
         {
-            lock (_sync)
-            {
-                if (_disposed)
-                {
-                    return;
-                }
-
-                _disposed = true;
-            }
-
-            try
-            {
-                _listener.Stop();
-                _listener.Close();
-            }
-            catch (ObjectDisposedException)
-            {
-            }
-
-            if (Thread.CurrentThread != _loop)
-            {
-                _loop.Join(TimeSpan.FromSeconds(5));
-            }
-        }
-
-        private static int FindFreePort()
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
-        }
-
-        private static string NormalizePath(string path)
-        {
-            return (path ?? string.Empty).TrimStart('/');
+            _listener.Close();
         }
 
         private void Serve()
         {
-            while (true)
+            while (_listener.IsListening)
             {
                 HttpListenerContext context;
                 try
                 {
                     context = _listener.GetContext();
                 }
-                catch (HttpListenerException)
+                catch (Exception)
                 {
                     return;
                 }
-                catch (ObjectDisposedException)
+                var request = context.Request;
+                RouteKind kind;
+                string answer = null;
+                var status = !_routes.TryGetValue(request.Url.AbsolutePath, out kind) ? 404 : request.HttpMethod != "POST" ? 405 : 200;
+                if (status == 200)
                 {
-                    return;
-                }
-                catch (InvalidOperationException)
-                {
-                    return;
-                }
-
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception exception)
-                {
-                    Console.WriteLine("[game server] " + context.Request.HttpMethod + " "
-                        + context.Request.Url.AbsolutePath + " not answered: " + exception.Message);
                     try
                     {
-                        context.Response.Abort();
-                    }
-                    catch (Exception)
-                    {
-                    }
-                }
-            }
-        }
-
-        private void Handle(HttpListenerContext context)
-        {
-            var request = context.Request;
-            var rawPath = request.Url.AbsolutePath;
-            var path = NormalizePath(Uri.UnescapeDataString(rawPath));
-
-            int status;
-            string answer = null;
-            RouteKind kind;
-            bool mapped;
-            lock (_sync)
-            {
-                mapped = _routes.TryGetValue(path, out kind);
-            }
-
-            if (!mapped)
-            {
-                status = 404;
-            }
-            else if (request.HttpMethod != "POST")
-            {
-                status = 405;
-            }
-            else
-            {
-                string body;
-                using (var reader = new StreamReader(request.InputStream, Encoding.UTF8))
-                {
-                    body = reader.ReadToEnd();
-                }
-
-                answer = Answer(kind, body);
-                status = answer == null ? 400 : 200;
-            }
-
-            var response = context.Response;
-            response.StatusCode = status;
-            if (status == 405)
-            {
-                response.AddHeader("Allow", "POST");
-            }
-
-            var bytes = answer == null ? new byte[0] : Encoding.UTF8.GetBytes(answer);
-            if (answer != null)
-            {
-                response.ContentType = "application/json; charset=utf-8";
-            }
-
-            Console.WriteLine("[game server] " + request.HttpMethod + " " + rawPath + " -> " + status);
-            response.ContentLength64 = bytes.Length;
-            response.OutputStream.Write(bytes, 0, bytes.Length);
-            response.OutputStream.Close();
-        }
-
-        /// <summary>
-        /// The JSON answer to a request body, or null when the body does not parse as the route's
-        /// request.
-        /// </summary>
-        private string Answer(RouteKind kind, string body)
-        {
-            JsonDocument document;
-            try
-            {
-                document = JsonDocument.Parse(body);
-            }
-            catch (JsonException)
-            {
-                return null;
-            }
-
-            using (document)
-            {
-                var root = document.RootElement;
-                if (root.ValueKind != JsonValueKind.Object)
-                {
-                    return null;
-                }
-
-                string id;
-                if (!TryGetString(root, "Id", true, out id))
-                {
-                    return null;
-                }
-
-                switch (kind)
-                {
-                    case RouteKind.SetHighscore:
-                        return AnswerSetHighscore(root, id);
-                    case RouteKind.GetHighscores:
-                        return AnswerGetHighscores(root, id);
-                    case RouteKind.SetGameProgress:
-                        return AnswerSetGameProgress(root, id);
-                    case RouteKind.GetGameProgress:
-                        return AnswerGetGameProgress(id);
-                    case RouteKind.SetUsername:
-                        return AnswerSetUsername(root, id);
-                    default:
-                        return null;
-                }
-            }
-        }
-
-        private string AnswerSetHighscore(JsonElement root, string id)
-        {
-            string worldName;
-            int highscore;
-            if (!TryGetString(root, "WorldName", true, out worldName) || !TryGetInt(root, "Highscore", out highscore))
-            {
-                return null;
-            }
-
-            var stored = KeepHighscore(id, worldName, highscore);
-            return Write(writer =>
-            {
-                writer.WriteString("WorldName", worldName);
-                writer.WriteNumber("SetValue", stored);
-            });
-        }
-
-        private string AnswerGetHighscores(JsonElement root, string id)
-        {
-            string worldName;
-            int highscore;
-            if (!TryGetString(root, "WorldName", true, out worldName) || !TryGetInt(root, "Highscore", out highscore))
-            {
-                return null;
-            }
-
-            var askedIds = new List<string>();
-            askedIds.Add(id);
-            JsonElement friends;
-            if (root.TryGetProperty("FriendsIds", out friends) && friends.ValueKind != JsonValueKind.Null)
-            {
-                if (friends.ValueKind != JsonValueKind.Array)
-                {
-                    return null;
-                }
-
-                foreach (var friend in friends.EnumerateArray())
-                {
-                    if (friend.ValueKind != JsonValueKind.String)
-                    {
-                        return null;
-                    }
-
-                    if (!askedIds.Contains(friend.GetString()))
-                    {
-                        askedIds.Add(friend.GetString());
-                    }
-                }
-            }
-
-            // The asking player sends their own highscore along; it is kept like a set.
-            KeepHighscore(id, worldName, highscore);
-
-            var found = new List<KeyValuePair<string, int>>();
-            lock (_sync)
-            {
-                Dictionary<string, int> world;
-                if (_highscores.TryGetValue(worldName, out world))
-                {
-                    foreach (var askedId in askedIds)
-                    {
-                        int score;
-                        if (world.TryGetValue(askedId, out score))
+                        lock (_routes)
                         {
-                            found.Add(new KeyValuePair<string, int>(askedId, score));
+                            answer = Answer(kind, JsonNode.Parse(new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd()).AsObject()).ToJsonString();
                         }
                     }
-                }
-            }
-
-            return Write(writer =>
-            {
-                writer.WriteString("Id", id);
-                writer.WriteString("WorldName", worldName);
-                writer.WriteStartArray("Highscores");
-                foreach (var entry in found)
-                {
-                    writer.WriteStartObject();
-                    writer.WriteString("Id", entry.Key);
-                    writer.WriteNumber("Highscore", entry.Value);
-                    writer.WriteEndObject();
-                }
-
-                writer.WriteEndArray();
-            });
-        }
-
-        private string AnswerSetGameProgress(JsonElement root, string id)
-        {
-            byte[] progress;
-            if (!TryGetBytes(root, "GameProgress", out progress) || progress == null)
-            {
-                return null;
-            }
-
-            lock (_sync)
-            {
-                _progress[id] = progress;
-            }
-
-            return Write(writer =>
-            {
-                writer.WriteString("Id", id);
-                writer.WriteBoolean("IsSaved", true);
-            });
-        }
-
-        private string AnswerGetGameProgress(string id)
-        {
-            byte[] progress;
-            lock (_sync)
-            {
-                _progress.TryGetValue(id, out progress);
-            }
-
-            return Write(writer =>
-            {
-                writer.WriteString("Id", id);
-                if (progress == null)
-                {
-                    writer.WriteNull("GameProgress");
-                }
-                else
-                {
-                    writer.WriteStartArray("GameProgress");
-                    foreach (var value in progress)
+                    catch (Exception e) when (e is JsonException || e is InvalidOperationException || e is NullReferenceException || e is FormatException)
                     {
-                        writer.WriteNumberValue(value);
+                        status = 400;
                     }
-
-                    writer.WriteEndArray();
                 }
-            });
-        }
-
-        private string AnswerSetUsername(JsonElement root, string id)
-        {
-            string username;
-            if (!TryGetString(root, "Username", false, out username))
-            {
-                return null;
-            }
-
-            lock (_sync)
-            {
-                _usernames[id] = username;
-            }
-
-            return Write(writer =>
-            {
-                writer.WriteString("Id", id);
-                writer.WriteString("Username", username);
-            });
-        }
-
-        /// <summary>
-        /// Keeps the larger of the stored and the sent highscore and returns what is stored.
-        /// </summary>
-        private int KeepHighscore(string id, string worldName, int highscore)
-        {
-            lock (_sync)
-            {
-                Dictionary<string, int> world;
-                if (!_highscores.TryGetValue(worldName, out world))
-                {
-                    world = new Dictionary<string, int>();
-                    _highscores[worldName] = world;
-                }
-
-                int stored;
-                if (!world.TryGetValue(id, out stored) || highscore > stored)
-                {
-                    stored = highscore;
-                    world[id] = stored;
-                }
-
-                return stored;
+                Console.WriteLine("[game server] " + request.HttpMethod + " " + request.Url.AbsolutePath + " -> " + status);
+                var bytes = Encoding.UTF8.GetBytes(answer ?? string.Empty);
+                context.Response.StatusCode = status;
+                context.Response.ContentType = "application/json";
+                context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+                context.Response.Close();
             }
         }
 
-        private static string Write(Action<Utf8JsonWriter> writeProperties)
+        private JsonObject Answer(RouteKind kind, JsonObject request)
         {
-            using (var stream = new MemoryStream())
+            var id = (string)request["Id"] ?? throw new FormatException("no Id");
+            switch (kind)
             {
-                using (var writer = new Utf8JsonWriter(stream))
-                {
-                    writer.WriteStartObject();
-                    writeProperties(writer);
-                    writer.WriteEndObject();
-                }
-
-                return Encoding.UTF8.GetString(stream.ToArray());
+                case RouteKind.SetHighscore:
+                case RouteKind.GetHighscores:
+                    var world = (string)request["WorldName"];
+                    int stored;
+                    _highscores.TryGetValue(world + "/" + id, out stored);
+                    _highscores[world + "/" + id] = Math.Max(stored, (int)request["Highscore"]);
+                    if (kind == RouteKind.SetHighscore)
+                    {
+                        return new JsonObject { ["WorldName"] = world, ["SetValue"] = _highscores[world + "/" + id] };
+                    }
+                    var asked = new[] { id }.Concat((request["FriendsIds"]?.AsArray() ?? new JsonArray()).Select(f => (string)f)).Distinct();
+                    var scores = new JsonArray(asked.Where(a => _highscores.ContainsKey(world + "/" + a))
+                        .Select(a => (JsonNode)new JsonObject { ["Id"] = a, ["Highscore"] = _highscores[world + "/" + a] }).ToArray());
+                    return new JsonObject { ["Id"] = id, ["WorldName"] = world, ["Highscores"] = scores };
+                case RouteKind.SetGameProgress:
+                    var progress = request["GameProgress"];
+                    _progress[id] = progress is JsonArray bytes ? bytes.Select(b => (byte)(int)b).ToArray() : Convert.FromBase64String((string)progress);
+                    return new JsonObject { ["Id"] = id, ["IsSaved"] = true };
+                case RouteKind.GetGameProgress:
+                    byte[] saved;
+                    return new JsonObject
+                    {
+                        ["Id"] = id,
+                        ["GameProgress"] = _progress.TryGetValue(id, out saved) ? new JsonArray(saved.Select(b => (JsonNode)(int)b).ToArray()) : null
+                    };
+                default:
+                    _usernames[id] = (string)request["Username"];
+                    return new JsonObject { ["Id"] = id, ["Username"] = _usernames[id] };
             }
-        }
-
-        /// <summary>
-        /// Reads a string property. A required one must be present and not null; an optional one
-        /// may be missing or null (read as null), but must be a string otherwise.
-        /// </summary>
-        private static bool TryGetString(JsonElement root, string name, bool required, out string value)
-        {
-            value = null;
-            JsonElement element;
-            if (!root.TryGetProperty(name, out element) || element.ValueKind == JsonValueKind.Null)
-            {
-                return !required;
-            }
-
-            if (element.ValueKind != JsonValueKind.String)
-            {
-                return false;
-            }
-
-            value = element.GetString();
-            return true;
-        }
-
-        private static bool TryGetInt(JsonElement root, string name, out int value)
-        {
-            value = 0;
-            JsonElement element;
-            return root.TryGetProperty(name, out element)
-                && element.ValueKind == JsonValueKind.Number
-                && element.TryGetInt32(out value);
-        }
-
-        /// <summary>
-        /// Reads bytes sent as a JSON array of numbers (as LitJson writes a byte array) or as a
-        /// base64 string; a missing or null property reads as null.
-        /// </summary>
-        private static bool TryGetBytes(JsonElement root, string name, out byte[] value)
-        {
-            value = null;
-            JsonElement element;
-            if (!root.TryGetProperty(name, out element) || element.ValueKind == JsonValueKind.Null)
-            {
-                return true;
-            }
-
-            if (element.ValueKind == JsonValueKind.String)
-            {
-                try
-                {
-                    value = Convert.FromBase64String(element.GetString());
-                    return true;
-                }
-                catch (FormatException)
-                {
-                    return false;
-                }
-            }
-
-            if (element.ValueKind != JsonValueKind.Array)
-            {
-                return false;
-            }
-
-            var bytes = new List<byte>();
-            foreach (var item in element.EnumerateArray())
-            {
-                byte b;
-                if (item.ValueKind != JsonValueKind.Number || !item.TryGetByte(out b))
-                {
-                    return false;
-                }
-
-                bytes.Add(b);
-            }
-
-            value = bytes.ToArray();
-            return true;
         }
     }
 }

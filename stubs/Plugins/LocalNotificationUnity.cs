@@ -3,69 +3,40 @@
 // the old one of the same id), printed to the console, and can be read back through Scheduled.
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Globalization;
 
 namespace PartaGames.Android
 {
     public class ScheduledNotification
     {
-        public ScheduledNotification(int id, string title, string body, DateTime fireDateTime)
-        {
-            Id = id;
-            Title = title;
-            Body = body;
-            FireDateTime = fireDateTime;
-        }
+        public string Title { get; set; }
 
-        public int Id { get; private set; }
-        public string Title { get; private set; }
-        public string Body { get; private set; }
-        public DateTime FireDateTime { get; private set; }
+        public string Body { get; set; }
 
-        public override string ToString()
-        {
-            return "#" + Id + " '" + Title + ": " + Body + "' at "
-                + FireDateTime.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-        }
+        public DateTime FireDateTime { get; set; }
     }
 
     public static class LocalNotificationUnity
     {
-        private static readonly object Sync = new object();
-        private static readonly Dictionary<int, ScheduledNotification> Pending =
-            new Dictionary<int, ScheduledNotification>();
-        private static readonly ReadOnlyDictionary<int, ScheduledNotification> PendingView =
-            new ReadOnlyDictionary<int, ScheduledNotification>(Pending);
+        private static readonly Dictionary<int, ScheduledNotification> _scheduled = new Dictionary<int, ScheduledNotification>();
 
-        /// <summary>
-        /// The notifications scheduled and not cancelled, by id.
-        /// </summary>
+        /// <summary>The notifications scheduled and not cancelled, by id.</summary>
         public static IReadOnlyDictionary<int, ScheduledNotification> Scheduled
         {
-            get { return PendingView; }
+            get { return _scheduled; }
         }
 
         public static void SendNotification(string title, string body, DateTime fireDateTime, int id)
         {
-            var notification = new ScheduledNotification(id, title, body, fireDateTime);
-            lock (Sync)
-            {
-                Pending[id] = notification;
-            }
-
-            Console.WriteLine("[notification] " + notification);
+            _scheduled[id] = new ScheduledNotification { Title = title, Body = body, FireDateTime = fireDateTime };
+            Console.WriteLine("[notification] #" + id + " '" + title + ": " + body + "' at " + fireDateTime.ToString("yyyy-MM-dd HH:mm:ss"));
         }
 
         public static void CancelNotification(int id)
         {
-            bool removed;
-            lock (Sync)
+            if (_scheduled.Remove(id))
             {
-                removed = Pending.Remove(id);
+                Console.WriteLine("[notification] #" + id + " cancelled");
             }
-
-            Console.WriteLine("[notification] #" + id + (removed ? " cancelled" : " cancelled (none pending)"));
         }
     }
 }

@@ -21,15 +21,6 @@ namespace UnityEngine
 
         public float length { get; private set; }
 
-        public int shortNameHash
-        {
-            get { return Animator.StringToHash(_name ?? string.Empty); }
-        }
-
-        public bool IsName(string name)
-        {
-            return _name == name;
-        }
     }
 
     public class Animator : Behaviour
@@ -51,25 +42,6 @@ namespace UnityEngine
         public string CurrentState
         {
             get { return _state; }
-        }
-
-        public static int StringToHash(string name)
-        {
-            unchecked
-            {
-                var hash = 17;
-                foreach (var c in name)
-                {
-                    hash = hash * 31 + c;
-                }
-                return hash;
-            }
-        }
-
-        /// <summary>Not in the engine's API: how long a state lasts, in seconds (there is no clip to read it from).</summary>
-        public void SetStateLength(string stateName, float seconds)
-        {
-            _lengths[stateName] = seconds;
         }
 
         private float LengthOf(string state)

@@ -52,11 +52,6 @@ namespace UnityEngine
             set { _gameObject.tag = value; }
         }
 
-        public bool CompareTag(string value)
-        {
-            return _gameObject.tag == value;
-        }
-
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
@@ -181,22 +176,6 @@ namespace UnityEngine
             {
                 coroutine.Stop();
             }
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeAfter(methodName, time));
-        }
-
-        private IEnumerator InvokeAfter(string methodName, float time)
-        {
-            yield return new WaitForSeconds(time);
-            Engine.SendMessage(gameObject, methodName, null, false, this);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float unscaledDeltaTime { get; private set; }
-
         public static float time
         {
             get { return (float)TimeAsDouble; }
@@ -28,7 +26,6 @@ namespace UnityEngine
         internal static void Advance(float seconds)
         {
             deltaTime = seconds;
-            unscaledDeltaTime = seconds;
             TimeAsDouble += seconds;
             frameCount++;
         }
@@ -36,7 +33,6 @@ namespace UnityEngine
         internal static void Reset()
         {
             deltaTime = 0;
-            unscaledDeltaTime = 0;
             TimeAsDouble = 0;
             frameCount = 0;
         }

@@ -40,8 +40,6 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        public static string ActiveSceneName { get; private set; }
-
         public static bool EchoLog { get; set; } = true;
 
         internal static IEnumerable<GameObject> Roots
@@ -366,7 +364,6 @@ namespace UnityEngine
                         DestroyNow(root);
                     }
                 }
-                ActiveSceneName = sceneName;
             }
             BeginLoad();
             try

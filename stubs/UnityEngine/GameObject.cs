@@ -83,11 +83,6 @@ namespace UnityEngine
             }
         }
 
-        public bool CompareTag(string value)
-        {
-            return tag == value;
-        }
-
         public void SetActive(bool value)
         {
             if (_activeSelf == value || IsDestroyed)
@@ -208,14 +203,6 @@ namespace UnityEngine
                 .SelectMany(r => r.transform.Walk())
                 .Select(t => t.gameObject)
                 .FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return Engine.Roots.Where(r => !r.IsAsset)
-                .SelectMany(r => r.transform.Walk())
-                .Select(t => t.gameObject)
-                .FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
         }
     }
 }

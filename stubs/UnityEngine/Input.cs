@@ -32,8 +32,6 @@ namespace UnityEngine
         public float pressure { get; set; }
 
         public float maximumPossiblePressure { get; set; }
-
-        public int tapCount { get; set; }
     }
 
     public static class Input
@@ -58,11 +56,6 @@ namespace UnityEngine
             get { return _touches.ToArray(); }
         }
 
-        public static bool touchPressureSupported
-        {
-            get { return true; }
-        }
-
         public static Touch GetTouch(int index)
         {
             return _touches[index];
@@ -85,8 +78,7 @@ namespace UnityEngine
                 position = position,
                 phase = TouchPhase.Began,
                 pressure = force ? 1f : TapPressure,
-                maximumPossiblePressure = 1f,
-                tapCount = 1
+                maximumPossiblePressure = 1f
             });
         }
 

@@ -5,13 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public enum RigidbodyType2D
-    {
-        Dynamic,
-        Kinematic,
-        Static
-    }
-
     public class Rigidbody2D : Component
     {
         private static readonly List<Rigidbody2D> _all = new List<Rigidbody2D>();
@@ -32,16 +25,7 @@ namespace UnityEngine
 
         public float gravityScale { get; set; } = 1f;
 
-        public bool isKinematic { get; set; }
-
-        public RigidbodyType2D bodyType { get; set; }
-
         public bool simulated { get; set; } = true;
-
-        public void AddForce(Vector2 force)
-        {
-            m_Velocity += force;
-        }
 
         internal static void Simulate(float deltaTime)
         {

@@ -63,12 +63,6 @@ namespace UnityEngine
             return operation;
         }
 
-        /// <summary>Forgets every loaded asset, so the next Load reads its data file again.</summary>
-        public static void UnloadAll()
-        {
-            _loaded.Clear();
-        }
-
         /// <summary>Not in the engine's API: the host makes a prefab it built (an inactive template) an
         /// asset that data files can name, as the engine's asset references would.</summary>
         public static void RegisterAsset(string name, Object asset)

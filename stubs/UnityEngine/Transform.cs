@@ -49,16 +49,6 @@ namespace UnityEngine
             get { return _parent == null ? this : _parent.root; }
         }
 
-        public int childCount
-        {
-            get { return _children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return _children[index];
-        }
-
         public IEnumerator GetEnumerator()
         {
             return _children.ToList().GetEnumerator();
@@ -150,11 +140,6 @@ namespace UnityEngine
             SetSiblingIndex(int.MaxValue);
         }
 
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
         public Vector3 localPosition
         {
             get { return m_LocalPosition; }
@@ -201,11 +186,6 @@ namespace UnityEngine
                     scale.y == 0 ? 0 : offset.y / scale.y,
                     scale.z == 0 ? 0 : offset.z / scale.z);
             }
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
         }
     }
 
