@@ -230,7 +230,7 @@ namespace Host
             Set(ui, "_finding", finding);
             Set(ui, "_findingLabel", Add<TextMeshProUGUI>("FindingLabel", finding.transform));
             Set(ui, "_armorWindowContent", ArmorWindow(windows, tutorial, ui, levelController));
-            Add<HeartsPanel>("Hearts", canvas);
+            Add<HeartsPanel>("Hearts", canvas, false);
             var scrollInterface = Add<ScrollInterface>("ScrollInterface", canvas);
             var flash = Add<Image>("FlashImage", scrollInterface.transform);
             flash.gameObject.AddComponent<Animator>();

@@ -534,7 +534,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    Call(mb, "OnCollision" + phase + "2D", new Collision2D(other, otherCollider));
+                    Call(mb, "OnCollision" + phase + "2D", new Collision2D(other));
                 }
             }
         }

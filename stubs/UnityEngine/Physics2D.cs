@@ -60,26 +60,14 @@ namespace UnityEngine
         }
     }
 
-    public class BoxCollider2D : Collider2D
-    {
-    }
-
     public class Collision2D
     {
-        internal Collision2D(GameObject other, Collider2D otherCollider)
+        internal Collision2D(GameObject other)
         {
             gameObject = other;
-            collider = otherCollider;
         }
 
         public GameObject gameObject { get; private set; }
-
-        public Collider2D collider { get; private set; }
-
-        public Transform transform
-        {
-            get { return gameObject.transform; }
-        }
     }
 
     public class Camera : Behaviour

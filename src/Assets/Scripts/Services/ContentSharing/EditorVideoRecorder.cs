@@ -1,3 +1,4 @@
+// Stands in for the platform's screen recorder, which this build does not have.
 namespace Assets.Scripts.Services.ContentSharing
 {
     /// <summary>

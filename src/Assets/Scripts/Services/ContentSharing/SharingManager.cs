@@ -1,3 +1,4 @@
+// The platform's share sheet is outside code: with none here, the picture handed over is kept and logged.
 using Assets.Scripts.Extentions;
 using UnityEngine;
 
