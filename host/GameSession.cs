@@ -138,7 +138,7 @@ namespace Host
             }
             if (pick.Length > 1)
             {
-                throw new ArgumentException("'" + nameOrPath + "' names several objects: " + string.Join(", ", pick.Take(6).Select(PathOf)));
+                throw new ArgumentException("'" + nameOrPath + "' names " + pick.Length + " objects (" + nameOrPath + "[1] is the first shown): " + string.Join(", ", pick.Take(6).Select(PathOf)));
             }
             return pick[0];
         }
