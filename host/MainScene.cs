@@ -146,7 +146,7 @@ namespace Host
             Set(levelController, "_bossBlock", Prefabs.BossBlock);
             Set(levelController, "_unlockableBlock", Prefabs.UnlockableBlock);
             Set(levelController, "_thirdPlanObjects", new object[] { Prefabs.Tree });
-            Set(levelController, "_introBlocks", Enumerable.Range(0, 4).Select(i => (object)Node("IntroBlock" + i, level, false)).ToArray());
+            Set(levelController, "_introBlocks", Enumerable.Range(0, 4).Select(i => (object)Sprite(Node("IntroBlock" + i, level, false), i == 0 ? "PrincessIsland" : "TowerIsland" + i)).ToArray());
             Set(levelController, "_camera", camera.gameObject.AddComponent<Camera>());
             camera.tag = "MainCamera";
             spawn.Monsters = Prefabs.Monsters.Take(2).ToArray();
@@ -410,6 +410,12 @@ namespace Host
         {
             var go = Node(name, parent);
             go.transform.position = new Vector3(x, y, 0);
+            return go;
+        }
+
+        private static GameObject Sprite(GameObject go, string art)
+        {
+            go.AddComponent<SpriteRenderer>().sprite = new Sprite { name = art };
             return go;
         }
 

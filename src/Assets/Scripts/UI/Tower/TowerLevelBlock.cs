@@ -1,3 +1,4 @@
+using Assets.Scripts.Extentions;
 using Assets.Scripts.Player.Spells;
 using Assets.Scripts.Services;
 using Assets.Scripts.UI.Components;
@@ -77,6 +78,8 @@ namespace Assets.Scripts.UI.Tower
 
             GameData.Resources.Stars.Value -= price;
             GameData.Tower.BuildNextLevel();
+            // The new level's island is shown by the next tap.
+            MonoSingleton<GameController>.Instance.SetIntroBlock(GameData.Tower.CurrentLevel);
         }
 
         private void SpellToggleStateOnChanged(bool flag)
