@@ -315,5 +315,31 @@ namespace Tests
                 Assert.Contains("RestartButton", game.Screen());
             });
         }
+
+        [Fact]
+        public void TowerTutorialBuildsLevelZeroForStarsShowsItsIslandOnTheNextTapAndMovesToTheFreeSpell()
+        {
+            FreshGame.Play(game =>
+            {
+                GameData.IsQuestsTutorialComplete = true;
+                GameData.Resources.Stars.Value = 10;
+                Play.ToFirstRound(game);
+                Die(game);
+                game.Click("RestartButton");
+                game.Wait(1);
+                for (var round = 0; round < 4; round++)
+                {
+                    Round(game, 1);
+                }
+                Assert.Equal(TutorialStage.Tower, GameData.TutorialStage);
+                game.Click("TowerButton");
+                game.Click("BuildButton");
+                Assert.Equal(1, (int)GameData.Tower.CurrentLevel);
+                Assert.Equal(0, (int)GameData.Resources.Stars.Value);
+                game.Tap("Blocker");
+                Assert.Equal(TutorialStage.TowerGetFreeSpell, GameData.TutorialStage);
+                Assert.Contains("IntroBlock1 [sprite TowerIsland1]", game.Screen());
+            });
+        }
     }
 }
