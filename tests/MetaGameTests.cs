@@ -14,25 +14,13 @@ namespace Tests
 {
     public class MetaGameTests
     {
-        /// <summary>The hero runs into a monster (dashing on until one is ahead); the game-over screen is up 1 s later.</summary>
-        private static void Die(GameSession game)
-        {
-            for (var i = 0; i < 20 && Object.FindObjectOfType<Monster>() == null; i++)
-            {
-                Play.Dash(game, 1);
-            }
-            Object.FindObjectOfType<Monster>().name = "Killer";
-            game.Contact(Play.Hero, "Killer");
-            game.Wait(1.5f);
-        }
-
         /// <summary>A tap starts a round with a few dashes; the hero dies and the player restarts.</summary>
         private static void Round(GameSession game, int dashes = 3)
         {
             game.Tap();
             game.Wait(0.5f);
             Play.Dash(game, dashes);
-            Die(game);
+            Play.Die(game);
             game.Click("RestartButton");
             game.Wait(1);
         }
@@ -45,7 +33,7 @@ namespace Tests
                 Play.Dash(game, 1);
             }
             game.Contact(Play.Hero, Object.FindObjectOfType<LockedChestPickup>().name);
-            Die(game);
+            Play.Die(game);
             game.Click("RestartButton");
             game.Wait(1);
         }
@@ -100,7 +88,7 @@ namespace Tests
                     GameData.DailyQuests.SetQuestId(quest.slot, quest.id);
                 }
                 Play.ToFirstRound(game);
-                Die(game);
+                Play.Die(game);
                 game.Click("RestartButton");
                 game.Wait(1);
                 Round(game, 52);
@@ -268,7 +256,7 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 Play.ToFirstRound(game);
-                Die(game);
+                Play.Die(game);
                 game.Click("RestartButton");
                 game.Wait(1);
                 for (var i = 0; i < 4; i++)
@@ -278,7 +266,7 @@ namespace Tests
                 game.Tap();
                 game.Wait(0.5f);
                 Play.Dash(game, 3);
-                Die(game);
+                Play.Die(game);
 
                 var offers = new[] { "KingRewardButton", "TestDriveButtons", "BuySkinButton", "BuyPiggyBankButton", "NoAdButton", "PremiumPacksView",
                     "DailyCrownsOffer", "WatchAdButton", "LastMoments", "DailyQuestsWindow" };
@@ -303,7 +291,7 @@ namespace Tests
             {
                 Play.ToFirstRound(game);
                 Play.Dash(game, 3);
-                Die(game);
+                Play.Die(game);
                 game.Click("ShareButton");
                 Assert.Contains("HighscoreLabel \"" + GameController.Points + "\"", game.Screen());
                 Assert.NotEmpty(FramesRecorder.Instance.Frames);
@@ -324,7 +312,7 @@ namespace Tests
                 GameData.IsQuestsTutorialComplete = true;
                 GameData.Resources.Stars.Value = 10;
                 Play.ToFirstRound(game);
-                Die(game);
+                Play.Die(game);
                 game.Click("RestartButton");
                 game.Wait(1);
                 for (var round = 0; round < 4; round++)

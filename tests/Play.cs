@@ -21,6 +21,13 @@ namespace Tests
             game.Contact(Hero, "StartTrigger", ContactKind.Exit);
         }
 
+        /// <summary>The hero runs into the saw (a trap); the round ends and its screen has come.</summary>
+        public static void Die(GameSession game)
+        {
+            game.Contact(GameController.PlayerCharacter.name, "Saw");
+            game.Wait(1.5f);
+        }
+
         /// <summary>Dashes: each tap on empty space moves the hero 4 units on.</summary>
         public static void Dash(GameSession game, int times)
         {

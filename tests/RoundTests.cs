@@ -118,7 +118,7 @@ namespace Tests
                 }
                 var gained = (int)GameController.Coins;
                 Assert.Equal(3, gained);
-                Die(game);
+                Play.Die(game);
                 Assert.Equal(gained + gained / 2, (int)GameData.Resources.Coins);
                 Assert.Contains("RestartButton", game.Screen());
                 game.Click("RestartButton");
@@ -137,14 +137,14 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 Play.ToFirstRound(game);
-                Die(game);
+                Play.Die(game);
                 Assert.DoesNotContain("ReviveOffer", game.Screen());
                 NextRound(game);
-                Die(game);
+                Play.Die(game);
                 NextRound(game);
                 Play.Dash(game, 31);
                 Assert.Equal(2, GameController.Instance.Phase);
-                Die(game);
+                Play.Die(game);
                 Assert.Contains("ReviveOffer", game.Screen());
                 Assert.DoesNotContain("RestartButton", game.Screen());
                 game.Click("UseHeartButton");
@@ -163,13 +163,13 @@ namespace Tests
             {
                 Play.ToFirstRound(game);
                 Play.Dash(game, 3);
-                Die(game);
+                Play.Die(game);
                 Assert.Equal(3, GameData.GetWorldHighscore(WorldName.Summerland));
                 Assert.Equal(0, GameData.GetWorldHighscore(WorldName.Volcano));
                 for (var i = 0; i < 5; i++)
                 {
                     NextRound(game);
-                    Die(game);
+                    Play.Die(game);
                 }
                 Assert.Contains("BestScore\n    ScoreLabel \"3\"", game.Screen().Replace("\r", ""));
                 Assets.Scripts.Services.ServerAPI.Client.Instance.SetHighscore("player", 7, WorldName.Summerland);
@@ -191,7 +191,7 @@ namespace Tests
                 Play.ToFirstRound(game);
                 for (var i = 0; i < 2; i++)
                 {
-                    Die(game);
+                    Play.Die(game);
                     game.Click("RestartButton");
                     game.Click("AdventuresButton");
                     game.Click("AdventuresWindow/StartButton");
@@ -202,7 +202,7 @@ namespace Tests
                 InSeconds(300, next);
                 Assert.Equal(next.AddSeconds(300), LocalNotificationUnity.Scheduled[(int)PushNotificationId.EnergyRestoredCompletely].FireDateTime);
                 game.Clock(601);
-                Die(game);
+                Play.Die(game);
                 Assert.Equal(5, (int)GameData.Resources.Energy);
                 Assert.Null(GameData.Resources.NextEnergyRestoreTime);
                 Assert.False(LocalNotificationUnity.Scheduled.ContainsKey((int)PushNotificationId.EnergyRestoredCompletely));
@@ -237,7 +237,7 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 Play.ToFirstRound(game);
-                Die(game);
+                Play.Die(game);
                 OfferTestDrive(game, "Viking");
                 game.Click("TestDriveButton0");
                 Assert.Contains("Viking(Clone)", game.Screen());
@@ -245,7 +245,7 @@ namespace Tests
                 for (var i = 0; i < 3; i++)
                 {
                     game.Tap();
-                    Die(game);
+                    Play.Die(game);
                     Assert.True(GameData.Characters.IsTestDriveActive);
                     game.Click("RestartButton");
                 }
@@ -262,7 +262,7 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 Play.ToFirstRound(game);
-                Die(game);
+                Play.Die(game);
                 OfferTestDrive(game, "Viking");
                 game.Click("TestDriveButton0");
             }, folder);
@@ -380,7 +380,7 @@ namespace Tests
             {
                 Play.ToFirstRound(game);
                 Play.Dash(game, 3);
-                Die(game);
+                Play.Die(game);
                 game.Wait(1.5f);
                 var screen = game.Screen();
                 Assert.Contains("ProgressHero [image KnightPreview]", screen);
@@ -432,11 +432,11 @@ namespace Tests
                 Play.ToFirstRound(game);
                 GameData.Resources.Energy.Value = 2;
                 game.Clock(650);
-                Die(game);
+                Play.Die(game);
                 Assert.Equal(4, (int)GameData.Resources.Energy);
                 InSeconds(250, GameData.Resources.NextEnergyRestoreTime.Value);
                 NextRound(game);
-                Die(game);
+                Play.Die(game);
                 Assert.Equal(4, (int)GameData.Resources.Energy);
             });
         }
@@ -486,13 +486,6 @@ namespace Tests
         private static void InSeconds(double seconds, System.DateTime moment)
         {
             Assert.InRange((moment - UnbiasedTime.Instance.Now()).TotalSeconds, seconds - 5, seconds);
-        }
-
-        /// <summary>The hero runs into the saw; the round ends and its screen has come.</summary>
-        private static void Die(GameSession game)
-        {
-            game.Contact(GameController.PlayerCharacter.name, "Saw");
-            game.Wait(1.5f);
         }
 
         private static void NextRound(GameSession game)

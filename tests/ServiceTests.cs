@@ -297,18 +297,14 @@ namespace Tests
             GameData.NextDailyCrownsOfferTime = DateTime.MaxValue;
         }
 
-        /// <summary>A round: the hero dashes until a monster is in the level, then runs into it; the game-over screen follows.</summary>
+        /// <summary>A round: a tap starts it, the hero dashes and runs into the saw; the game-over screen follows.</summary>
         private static void RoundToDeath(GameSession game)
         {
-            Monster monster = null;
-            for (var i = 0; i < 20 && monster == null; i++)
-            {
-                game.Tap();
-                game.Wait(0.5f);
-                monster = Object.FindObjectsOfType<Monster>().FirstOrDefault(m => !m.IsDead);
-            }
-            Engine.ReportContact(game.Find(Play.Hero), monster.gameObject, ContactKind.Enter);
-            game.Wait(3);
+            game.Tap();
+            game.Wait(0.5f);
+            Play.Dash(game, 3);
+            Play.Die(game);
+            game.Wait(1.5f);
         }
 
         /// <summary>An offer of the game-over screen may wait for the quests window to be shown first.</summary>
