@@ -94,14 +94,6 @@ namespace UnityEngine
         /// its fields filled from the JSON object ("name" names the object).</summary>
         internal static Object Template(JsonElement json, Type type, string fallbackName)
         {
-            if (json.ValueKind == JsonValueKind.String)
-            {
-                var registered = FindAsset(json.GetString(), type);
-                if (registered != null)
-                {
-                    return registered;
-                }
-            }
             if (_assetRoot == null)
             {
                 _assetRoot = new GameObject("Loaded assets");

@@ -261,16 +261,16 @@ namespace UnityEngine
                 }
                 return list;
             }
-            if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
-            {
-                return Resources.Template(json, type, name);
-            }
             if (typeof(Object).IsAssignableFrom(type))
             {
                 var registered = json.ValueKind == JsonValueKind.String ? Resources.FindAsset(json.GetString(), type) : null;
                 if (registered != null)
                 {
                     return registered;
+                }
+                if (typeof(Component).IsAssignableFrom(type) || type == typeof(GameObject))
+                {
+                    return Resources.Template(json, type, name);
                 }
                 var placeholder = (Object)Activator.CreateInstance(type, true);
                 placeholder.name = json.ValueKind == JsonValueKind.String ? json.GetString() : name;
