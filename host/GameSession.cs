@@ -22,7 +22,6 @@ namespace Host
         /// <summary>Starts the game: PlayerPrefs in the data folder, the server stand-in, the scenes, the launcher.</summary>
         public GameSession(string dataFolder, bool echoLog = true)
         {
-            Engine.Reset();
             Engine.EchoLog = echoLog;
             DeviceClock.Install();
             Application.SetPersistentDataPath(dataFolder);

@@ -96,11 +96,6 @@ namespace UnityEngine
         {
             _gameObject.SendMessage(methodName);
         }
-
-        public void SendMessage(string methodName, object value)
-        {
-            _gameObject.SendMessage(methodName, value);
-        }
     }
 
     public class Behaviour : Component

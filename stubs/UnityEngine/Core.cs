@@ -30,12 +30,6 @@ namespace UnityEngine
             frameCount++;
         }
 
-        internal static void Reset()
-        {
-            deltaTime = 0;
-            TimeAsDouble = 0;
-            frameCount = 0;
-        }
     }
 
     public enum LogType

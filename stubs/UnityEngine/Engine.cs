@@ -35,9 +35,6 @@ namespace UnityEngine
         /// <summary>Every message the engine logged, in order (Debug.Log and friends, exceptions in scripts).</summary>
         public static readonly List<string> LogEntries = new List<string>();
 
-        /// <summary>Raised for every logged message: (type, text).</summary>
-        public static event Action<LogType, string> Logged;
-
         public static bool QuitRequested { get; internal set; }
 
         public static bool EchoLog { get; set; } = true;
@@ -84,7 +81,6 @@ namespace UnityEngine
             {
                 Console.WriteLine(type == LogType.Log ? message : "[" + type + "] " + message);
             }
-            Logged?.Invoke(type, message);
         }
 
         // ---------------------------------------------------------------- messages
@@ -127,18 +123,14 @@ namespace UnityEngine
             return true;
         }
 
-        internal static void SendMessage(GameObject go, string methodName, object value, bool requireReceiver, Component only = null)
+        internal static void SendMessage(GameObject go, string methodName)
         {
             var received = false;
             foreach (var mb in go.Components.OfType<MonoBehaviour>().ToArray())
             {
-                if (only != null && mb != only)
-                {
-                    continue;
-                }
-                received |= value == null ? Call(mb, methodName) || Call(mb, methodName, new object[] { null }) : Call(mb, methodName, value);
+                received |= Call(mb, methodName);
             }
-            if (!received && requireReceiver)
+            if (!received)
             {
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
             }
@@ -537,26 +529,6 @@ namespace UnityEngine
                     Call(mb, "OnCollision" + phase + "2D", new Collision2D(other));
                 }
             }
-        }
-
-        /// <summary>Destroys every object, clears the frame clock and the input, for a fresh start.</summary>
-        public static void Reset()
-        {
-            foreach (var root in _roots.ToArray())
-            {
-                DestroyNow(root);
-            }
-            _roots.Clear();
-            _live.Clear();
-            _destroyQueue.Clear();
-            _loadedRoots.Clear();
-            _pendingScenes.Clear();
-            _contacts.Clear();
-            _loading = 0;
-            QuitRequested = false;
-            LogEntries.Clear();
-            Time.Reset();
-            Input.Reset();
         }
     }
 }

@@ -189,20 +189,7 @@ namespace UnityEngine
 
         public void SendMessage(string methodName)
         {
-            Engine.SendMessage(this, methodName, null, true);
-        }
-
-        public void SendMessage(string methodName, object value)
-        {
-            Engine.SendMessage(this, methodName, value, true);
-        }
-
-        public static GameObject Find(string name)
-        {
-            return Engine.Roots.Where(r => !r.IsAsset)
-                .SelectMany(r => r.transform.Walk())
-                .Select(t => t.gameObject)
-                .FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+            Engine.SendMessage(this, methodName);
         }
     }
 }

@@ -121,14 +121,5 @@ namespace UnityEngine
         {
             _keysDown.Clear();
         }
-
-        internal static void Reset()
-        {
-            _touches.Clear();
-            _queuedTouches.Clear();
-            _hits.Clear();
-            _queuedKeys.Clear();
-            _keysDown.Clear();
-        }
     }
 }
