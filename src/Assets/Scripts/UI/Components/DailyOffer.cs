@@ -40,8 +40,8 @@ namespace Assets.Scripts.UI.Components
             if (adTag == AdTag)
             {
                 GameData.NextDailyCrownsOfferTime = UnbiasedTime.Instance.Now().AddHours(_offerPeriodHours);
-                ResourcesSpawner.SpawnResourceElements(ResourceType.Crowns, _crownsAmount,
-                    Mathf.CeilToInt(_crownsAmount * 0.08f), GetComponent<RectTransform>());
+                ResourcesSpawner.SpawnRewards(new[] { new RewardInformation { ResourceType = ResourceType.Crowns, ResourceAmount = _crownsAmount } },
+                    GetComponent<RectTransform>());
                 Hide(false);
             }
         }

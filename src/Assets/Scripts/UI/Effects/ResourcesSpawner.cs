@@ -61,6 +61,17 @@ namespace Assets.Scripts.UI.Effects
             return element;
         }
 
+        /// <summary>
+        /// Each reward flies to its counter, one element per about 8% of its amount, as the shop does.
+        /// </summary>
+        public static void SpawnRewards(IEnumerable<RewardInformation> rewards, RectTransform spawnOrigin)
+        {
+            foreach (var reward in rewards)
+            {
+                SpawnResourceElements(reward.ResourceType, reward.ResourceAmount, Mathf.CeilToInt(reward.ResourceAmount * 0.08f), spawnOrigin);
+            }
+        }
+
         public static List<ResourceElement> SpawnResourceElements(ResourceType resourceType, int resourceAmount,
             int resourcePerElement, RectTransform spawnOrigin)
         {

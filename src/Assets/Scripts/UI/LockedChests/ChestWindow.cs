@@ -189,11 +189,7 @@ namespace Assets.Scripts.UI.LockedChests
         private void OpenChest()
         {
             var description = _slot.Description;
-            foreach (var reward in description.Rewards)
-            {
-                ResourcesSpawner.SpawnResourceElements(reward.ResourceType, reward.ResourceAmount,
-                    Mathf.CeilToInt(reward.ResourceAmount * 0.08f), _rewardsOrigin);
-            }
+            ResourcesSpawner.SpawnRewards(description.Rewards, _rewardsOrigin);
             if (description.Type == LockedChestRarity.Tutorial)
             {
                 GameData.Characters.Collect(GameData.Tutorial.TutorialChestCharacterId);

@@ -70,11 +70,7 @@ namespace Assets.Scripts.UI.Windows
                     GameData.Characters.Collect(_description.HelmetId);
                 }
 
-                foreach (var reward in _description.Resources)
-                {
-                    ResourcesSpawner.SpawnResourceElements(reward.ResourceType, reward.ResourceAmount,
-                        Mathf.CeilToInt(reward.ResourceAmount * 0.08f), (RectTransform)transform);
-                }
+                ResourcesSpawner.SpawnRewards(_description.Resources, (RectTransform)transform);
 
                 PremiumPackManager.SetPremiumPackAvailability(_description, false);
                 Hide(false);

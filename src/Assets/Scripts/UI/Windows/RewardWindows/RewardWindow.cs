@@ -36,12 +36,7 @@ namespace Assets.Scripts.UI.Windows.RewardWindows
 
         private void Grant(List<RewardInformation> rewards)
         {
-            foreach (var reward in rewards)
-            {
-                // One flying element per about 8% of the amount, rounded up, as the shop does.
-                ResourcesSpawner.SpawnResourceElements(reward.ResourceType, reward.ResourceAmount,
-                    Mathf.CeilToInt(reward.ResourceAmount * 0.08f), _rewardsOrigin);
-            }
+            ResourcesSpawner.SpawnRewards(rewards, _rewardsOrigin);
 
             RewardReceived.SafeInvoke(GetType(), rewards);
         }
