@@ -327,6 +327,7 @@ namespace Host
             Wire(canvas.gameObject);
             var watchAd = Set(Get(gameOver, "_watchAdButton"), "_format", "{0:00}:{1:00}:{2:00}");
             ((TextMeshProUGUI)Get(watchAd, "_textLabel")).text = "Watch an ad";
+            Set(Get(gameOver, "_noAdButton"), "_productId", "no_ads");
 
             // ------------------------------------------------------------ the tutorial's controls
             Set(tutorial, "_content", UiNode("TutorialContent", windows).transform);

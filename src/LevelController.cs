@@ -119,6 +119,8 @@ public class LevelController : MonoSingleton<LevelController>
             prefab = _blocks[UnityEngine.Random.Range(0, _blocks.Count)];
         }
 
+        SpawnController.MonstersDestroy();
+        SpawnController.GoldDestroy();
         if (PreviousBlock)
         {
             // The monsters that MonstersDestroy left standing go with their block.
@@ -135,8 +137,6 @@ public class LevelController : MonoSingleton<LevelController>
 
         PreviousBlock = CurrentBlock;
         CurrentBlock = Instantiate(prefab, AheadOfHero(prefab.transform.position), Quaternion.identity);
-        SpawnController.MonstersDestroy();
-        SpawnController.GoldDestroy();
         SpawnController.MonstersSet();
         SpawnController.GoldSet();
     }

@@ -285,6 +285,29 @@ namespace Tests
         }
 
         [Fact]
+        public void PastSessionTwentyAGameOverOffersNoAdsWhoseClickReachesTheStoreUnpaid()
+        {
+            FreshGame.Play(game =>
+            {
+                Play.ToFirstRound(game);
+                Play.Die(game);
+                GameSettings.GameSessionsAmount = 20;
+                for (var i = 0; i < 100 && !game.Find("NoAdButton").activeInHierarchy; i++)
+                {
+                    game.Click("RestartButton");
+                    game.Wait(1);
+                    game.Tap();
+                    Play.Die(game);
+                }
+                Assert.Contains("PriceLabel \" - \"", game.Screen());
+                var payments = new System.Collections.Generic.List<string>();
+                UnityHelper.PaymentFinished += (productId, paid) => payments.Add(productId + (paid ? " paid" : " unpaid"));
+                game.Click("NoAdButton");
+                Assert.Equal(new[] { "no_ads unpaid" }, payments);
+            });
+        }
+
+        [Fact]
         public void ShareButtonOfTheGameOverOpensTheLastMomentsAndHandsTheLastFrameToTheShareSheet()
         {
             FreshGame.Play(game =>

@@ -94,8 +94,16 @@ namespace Tests
                 var hero = GameController.PlayerCharacter;
                 Assert.Equal(16, GameController.Points);
                 Assert.Equal(1, GameController.Instance.Phase);
-                Assert.Contains("Chest(Clone)", game.Screen());
                 Assert.All(SpawnController.AllMonsters, m => Assert.True(m.transform.position.x > hero.transform.position.x - 10));
+                // The chest ahead stays in its block until the hero has reached it, and opens on contact.
+                var chest = game.Find("Chest(Clone)");
+                while (hero.transform.position.x < chest.transform.position.x - 2)
+                {
+                    Play.Dash(game, 1);
+                }
+                Assert.True(chest);
+                Touch(game, chest);
+                Assert.NotEqual(WeaponType.None, hero.Weapons.Active.Type);
                 Touch(game, MonsterAhead());
                 Assert.True(hero.IsDead);
             });
@@ -189,6 +197,12 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 Play.ToFirstRound(game);
+                Play.Die(game);
+                game.Click("RestartButton");
+                game.Click("AdventuresButton");
+                Assert.False(game.Find("AdventuresWindow").activeSelf);
+                GameSettings.GameSessionsAmount = GameSettingsData.Instance.AdventuresUnlockRound;
+                game.Tap();
                 for (var i = 0; i < 2; i++)
                 {
                     Play.Die(game);

@@ -25,10 +25,16 @@ namespace Assets.Scripts.UI.Windows
         }
 
         /// <summary>
-        /// A tutorial-relevant window: the portal tutorial waits for it to be open.
+        /// A tutorial-relevant window: the portal tutorial waits for it to be open. It stays shut
+        /// while the portal is locked.
         /// </summary>
         public override void Show()
         {
+            if (GameData.IsAdventuresPortalLocked)
+            {
+                return;
+            }
+
             base.Show();
             MonoSingleton<GameController>.Instance.TutorialController.LaunchTutorial();
         }
