@@ -285,7 +285,9 @@ namespace Host
             LeaveUnset(dialog, "_animator");
             Set(shop, "_confirmationDialog", dialog);
             Set(shop, "_botPanel", UiNode("ShopBotPanel", shopScreen.transform, false));
-            var shopClose = Btn("ShopCloseButton", shopScreen.transform, shop.HideShop);
+            // The tutorial's listeners on the close button run before the shop hides.
+            var shopClose = Btn("ShopCloseButton", shopScreen.transform, null);
+            shopClose.gameObject.AddComponent<ButtonComponent>().Click += closeButton => shop.HideShop();
             Set(gameOver, "_centralButtonsContainer", UiNode("CentralButtons", gameOver.transform));
             Btn("OpenShopButton", Field<GameObject>(gameOver, "_centralButtonsContainer").transform, () => shop.ShowShop("over"));
             Set(gameOver, "_openShareLastMomentsButton", Add<ButtonComponent>("ShareButton", Field<GameObject>(gameOver, "_centralButtonsContainer").transform));

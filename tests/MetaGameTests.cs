@@ -38,6 +38,13 @@ namespace Tests
             game.Wait(1);
         }
 
+        /// <summary>Each step of the tutorial flows was taken once: its design event was sent once.</summary>
+        private static void AssertEachTutorialStepOnce()
+        {
+            var steps = UnityHelper.Events.Where(e => e.Contains("_Tutorial_")).ToList();
+            Assert.Equal(steps.Distinct(), steps);
+        }
+
         /// <summary>The first round, whose first block holds the tutorial chest.</summary>
         private static void ToStartMenuWithTutorialChest(GameSession game)
         {
@@ -223,6 +230,11 @@ namespace Tests
                 game.Click("ShopCloseButton");
                 Assert.Equal(5, (int)GameData.Resources.Crowns.Value);
                 Assert.Equal(TutorialStage.Quests, GameData.TutorialStage);
+                game.Click("QuestsButton");
+                Assert.Contains("QuestsHint", game.Screen());
+                game.Click("QuestsHintAcceptButton");
+                Assert.Equal(TutorialStage.QuestsInProgress, GameData.TutorialStage);
+                AssertEachTutorialStepOnce();
             });
         }
 
@@ -239,14 +251,14 @@ namespace Tests
                 game.Wait(1);
                 Assert.Equal(TutorialStage.Followers, GameData.TutorialStage);
 
-                game.Click("FollowerButton");
-                game.Wait(1);
+                Assert.Contains("TutorialContent\n    FollowerButton", game.Screen());
                 game.Click("FollowerButton");
                 Assert.Contains("TutorialContent\n    SelectionToggle", game.Screen());
                 game.Click("SelectionToggle[1]");
                 game.Click("TutorialContent/CloseButton");
                 Assert.True(GameData.IsFollowersTutorialComplete);
                 Assert.Contains("Icon [image PrincessIconButton]", game.Screen());
+                AssertEachTutorialStepOnce();
             });
         }
 

@@ -334,7 +334,7 @@ namespace Assets.Scripts.Tutorial
 						    var item = MonoSingleton<GameController>.Instance.UIController.FollowersWindow.GetComponentsInChildren<FollowersWindowItem>(true).FirstOrDefault(item2 => item2.FollowerData != null && item2.FollowerData.Key == FollowerType.Princess);
 						    if (item != null)
 						    {
-							    var selector = item.GetComponentInChildren<ToggleComponent>();
+							    var selector = item.GetComponentInChildren<ToggleComponent>(true);
 							    if (selector != null)
 							    {
 								    _princessSelector = selector;

@@ -35,14 +35,6 @@ namespace Assets.Scripts.UI.Followers
             }
         }
 
-        /// <summary>
-        /// Opening the window is a tutorial moment: the followers flow highlights inside it.
-        /// </summary>
-        private void OnEnable()
-        {
-            MonoSingleton<GameController>.Instance.TutorialController.LaunchTutorial();
-        }
-
         protected override void Awake()
         {
             base.Awake();

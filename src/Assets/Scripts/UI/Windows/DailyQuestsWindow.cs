@@ -47,8 +47,8 @@ namespace Assets.Scripts.UI.Windows
 
         /// <summary>
         /// isOpenedFromStartMenu: the player opened it from the start menu, which comes back when
-        /// the window is closed, and it is a tutorial moment. Otherwise the game-over screen shows
-        /// it for a while.
+        /// the window is closed, and it is a tutorial moment (but for the quests step, whose open
+        /// button shows the hint itself). Otherwise the game-over screen shows it for a while.
         /// </summary>
         public void Show(bool isOpenedFromStartMenu)
         {
@@ -56,7 +56,7 @@ namespace Assets.Scripts.UI.Windows
             Show();
             IsShown = true;
             RebuildViews();
-            if (isOpenedFromStartMenu)
+            if (isOpenedFromStartMenu && GameData.TutorialStage != TutorialStage.Quests)
             {
                 _tutorialController.LaunchTutorial();
             }
