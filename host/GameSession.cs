@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using GameServerStandIn;
+using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -81,6 +82,18 @@ namespace Host
             return handled;
         }
 
+        /// <summary>The device keyboard sets the named input field's text.</summary>
+        public void Type(string objectName, string text)
+        {
+            var field = Find(objectName).GetComponent<TMP_InputField>();
+            if (field == null)
+            {
+                throw new ArgumentException("'" + objectName + "' is no input field");
+            }
+            field.text = text;
+            Wait(FrameTime);
+        }
+
         public void Contact(string objectName, string otherName, ContactKind kind = ContactKind.Enter)
         {
             Engine.ReportContact(Find(objectName), Find(otherName), kind);
@@ -102,6 +115,14 @@ namespace Host
         {
             Engine.ApplicationPause(false);
             Wait(FrameTime);
+        }
+
+        /// <summary>The device's screen size, given as "1080x2400".</summary>
+        public void SetScreen(string size)
+        {
+            var sides = size.Split('x');
+            UnityEngine.Screen.width = int.Parse(sides[0]);
+            UnityEngine.Screen.height = int.Parse(sides[1]);
         }
 
         /// <summary>The device clock moves on without frames (time away from the game).</summary>

@@ -209,7 +209,7 @@ namespace Host
             Btn("AdventuresButton", startMenu.transform, adventures.Show);
             var convert = Add<ConvertWindow>("ConvertWindow", windows, false);
             Btn("RedeemButton", startMenu.transform, () => convert.gameObject.SetActive(true));
-            Btn("CloseConvertWindowButton", convert.transform, convert.CloseWindow);
+            Btn("CloseConvertWindowButton", convert.transform, convert.CloseWindow).onClick.AddListener(() => convert.gameObject.SetActive(false));
             Set(Set(chestPanel, "_slotPrefab", Prefabs.ChestSlot), "_slotsCount", 3);
             Set(chestWindow, "_unlockButton", Btn("UnlockButton", chestWindow.transform, null));
             Set(chestWindow, "_unlockButtonLabel", Add<TextLocalizator>("UnlockButtonLabel", Field<Button>(chestWindow, "_unlockButton").transform));

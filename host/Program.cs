@@ -1,6 +1,6 @@
-// The start: `dotnet run --project host [-- [--data <dir>] [<commands file>]]`. Reads commands,
-// one a line (# starts a comment), from the file or standard input, and prints what the engine
-// logs and what each command shows.
+// The start: `dotnet run --project host [-- [--data <dir>] [--screen <width>x<height>] [<commands file>]]`.
+// Reads commands, one a line (# starts a comment), from the file or standard input, and prints what
+// the engine logs and what each command shows.
 using System;
 using System.Globalization;
 using System.IO;
@@ -13,12 +13,17 @@ namespace Host
         public static int Main(string[] args)
         {
             var dataFolder = Path.Combine(AppContext.BaseDirectory, "data");
+            string screen = null;
             TextReader commands = Console.In;
             for (var i = 0; i < args.Length; i++)
             {
                 if (args[i] == "--data" && i + 1 < args.Length)
                 {
                     dataFolder = Path.GetFullPath(args[++i]);
+                }
+                else if (args[i] == "--screen" && i + 1 < args.Length)
+                {
+                    screen = args[++i];
                 }
                 else
                 {
@@ -28,6 +33,10 @@ namespace Host
 
             using (var session = new GameSession(dataFolder))
             {
+                if (screen != null)
+                {
+                    session.SetScreen(screen);
+                }
                 string line;
                 while (!session.HasQuit && (line = commands.ReadLine()) != null)
                 {
@@ -74,6 +83,9 @@ namespace Host
                         Console.WriteLine("! nothing shown at '" + arg(1) + "' takes a click");
                     }
                     break;
+                case "type":
+                    session.Type(arg(1), string.Join(" ", words, 2, words.Length - 2));
+                    break;
                 case "contact":
                     session.Contact(arg(1), arg(2), (ContactKind)Enum.Parse(typeof(ContactKind), arg(3) ?? "enter", true));
                     break;
@@ -95,7 +107,7 @@ namespace Host
                 case "quit":
                     return false;
                 default:
-                    Console.WriteLine("! unknown command '" + words[0] + "' (wait, tap, forcetouch, click, contact, back, pause, resume, clock, screen, quit)");
+                    Console.WriteLine("! unknown command '" + words[0] + "' (wait, tap, forcetouch, click, type, contact, back, pause, resume, clock, screen, quit)");
                     break;
             }
             return true;

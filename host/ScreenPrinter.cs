@@ -1,5 +1,6 @@
 // What a person would see: the shown objects of the scene, indented by hierarchy, each with its
-// text, image, slider value, toggle or animator state, and the world position of scene objects.
+// text, image, slider value, toggle or animator state, the world position of scene objects, the
+// size of each UI root and the cell size of each grid.
 using System.Globalization;
 using System.Linq;
 using System.Text;
@@ -77,6 +78,16 @@ namespace Host
             if (animator != null && animator.CurrentState != null)
             {
                 text.Append(" (").Append(animator.CurrentState).Append(')');
+            }
+            if (go.transform is RectTransform && go.transform.parent == null)
+            {
+                var size = ((RectTransform)go.transform).rect.size;
+                text.Append(string.Format(CultureInfo.InvariantCulture, " [{0:0.#}x{1:0.#}]", size.x, size.y));
+            }
+            var grid = go.GetComponent<GridLayoutGroup>();
+            if (grid != null)
+            {
+                text.Append(string.Format(CultureInfo.InvariantCulture, " [cells {0:0.#}x{1:0.#}]", grid.cellSize.x, grid.cellSize.y));
             }
             var sprite = go.GetComponent<SpriteRenderer>();
             if (sprite != null && sprite.sprite != null)

@@ -247,11 +247,12 @@ namespace Tests
                 Assert.Equal(2, refused);
                 game.Wait(1);
                 game.Click("RedeemButton");
-                game.Find("AlvaRaInputField").GetComponent<TMP_InputField>().text = "GIFT2024";
+                game.Type("AlvaRaInputField", "GIFT2024");
                 game.Click("AlvaRaConvertButton");
                 Assert.Equal(new[] { "GIFT2024" }, UnityHelper.RedeemAttempts);
                 game.Click("CloseConvertWindowButton");
-                Assert.Contains("AlvaRaInputField [input \"\"]", game.Screen());
+                Assert.Equal("", game.Find("AlvaRaInputField").GetComponent<TMP_InputField>().text);
+                Assert.False(game.Find("ConvertWindow").activeInHierarchy);
             });
         }
 
@@ -260,13 +261,14 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                Screen.width = 1080;
-                Screen.height = 2400;
+                game.SetScreen("1080x2400");
                 game.Wait(1);
                 Assert.Equal(new Vector2(1000, 2340), ((RectTransform)game.Find("Canvas").transform).rect.size);
                 Assert.Equal(new Vector2(1000, 2340), ((RectTransform)game.Find("Windows").transform).rect.size);
                 game.Click("ShopButton");
                 Assert.Equal(220f * 1000 / 1200, game.Find("Grid").GetComponent<GridLayoutGroup>().cellSize.x, 2);
+                Assert.Contains("Windows [1000x2340]", game.Screen());
+                Assert.Contains("Grid [cells 183.3x260]", game.Screen());
             });
         }
 
@@ -275,12 +277,12 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
-                Screen.width = 1920;
-                Screen.height = 1080;
+                game.SetScreen("1920x1080");
                 game.Wait(1);
                 Assert.Equal(new Vector2(1920, 1080), ((RectTransform)game.Find("Canvas").transform).rect.size);
                 game.Click("ShopButton");
                 Assert.Equal(220f, game.Find("Grid").GetComponent<GridLayoutGroup>().cellSize.x, 2);
+                Assert.Contains("Grid [cells 220x260]", game.Screen());
             });
         }
 
