@@ -472,6 +472,7 @@ namespace Host
         {
             var window = UiNode("ArmorWindow", windows, false);
             var animator = window.AddComponent<Animator>();
+            var armorWindow = window.AddComponent<ArmorWindow>();
             var content = UiNode("Content", window.transform);
             Set(ui, "_armorWindowHelmets", Prefabs.HeroNames.Select(n =>
             {
@@ -479,6 +480,7 @@ namespace Host
                 helmet.gameObject.AddComponent<Animator>();
                 return (object)helmet;
             }).ToArray());
+            Set(armorWindow, "_helmets", ui.ArmorWindowHelmets.Cast<object>().ToArray());
             Set(tutorial, "_helmetsButton", Btn("HelmetsButton", ((Component)SceneKit.Shared[typeof(StartMenuScreen)]).transform, () =>
             {
                 window.SetActive(true);
@@ -487,8 +489,12 @@ namespace Host
             }));
             Set(tutorial, "_helmetsScrollRect", window.AddComponent<ScrollRect>());
             Set(tutorial, "_helmetsScreenAnimator", animator);
-            Set(tutorial, "_buyHelmetButton", Btn("BuyHelmetButton", window.transform, null));
-            Set(tutorial, "_useHelmetButton", Btn("UseHelmetButton", window.transform, null));
+            var buy = Btn("BuyHelmetButton", window.transform, null);
+            var use = Btn("UseHelmetButton", window.transform, null);
+            Set(tutorial, "_buyHelmetButton", buy);
+            Set(tutorial, "_useHelmetButton", use);
+            Set(armorWindow, "_buyButton", buy);
+            Set(armorWindow, "_useButton", use);
             Set(tutorial, "_closeHelmetsScreenButton", Btn("CloseHelmetsButton", window.transform, () =>
             {
                 window.SetActive(false);

@@ -32,7 +32,7 @@ namespace Tests
             {
                 Play.Dash(game, 1);
             }
-            game.Contact(Play.Hero, Object.FindObjectOfType<LockedChestPickup>().name);
+            game.Contact(GameController.PlayerCharacter.name, Object.FindObjectOfType<LockedChestPickup>().name);
             Play.Die(game);
             game.Click("RestartButton");
             game.Wait(1);
@@ -224,6 +224,31 @@ namespace Tests
                 Assert.Equal(5, (int)GameData.Resources.Crowns.Value);
                 Assert.Equal(TutorialStage.Quests, GameData.TutorialStage);
             });
+        }
+
+        [Fact]
+        public void TheHelmetsScreenWearsAnUnlockedHelmetForGoodAndSendsALockedOneToTheStore()
+        {
+            var folder = FreshGame.NewDataFolder();
+            FreshGame.Play(game =>
+            {
+                game.Wait(1);
+                GameData.Characters.Unlock("Ninja");
+                game.Click("HelmetsButton");
+                game.Click("NinjaHelmet");
+                game.Click("UseHelmetButton");
+                Assert.Equal("Ninja(Clone)", GameController.PlayerCharacter.name);
+                game.Click("SamuraiHelmet");
+                game.Click("UseHelmetButton");
+                Assert.Equal("Ninja(Clone)", GameController.PlayerCharacter.name);
+                game.Click("BuyHelmetButton");
+                Assert.Contains("Purchase of Samurai was not paid", Engine.LogEntries.Last());
+            }, folder);
+            FreshGame.Play(game =>
+            {
+                game.Wait(1);
+                Assert.Equal("Ninja(Clone)", GameController.PlayerCharacter.name);
+            }, folder);
         }
 
         [Fact]
