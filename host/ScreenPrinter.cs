@@ -23,10 +23,10 @@ namespace Host
             return text.ToString();
         }
 
-        /// <summary>Something a person sees: UI graphics and controls, sprites, and the scripted objects of the world.</summary>
+        /// <summary>Something a person sees: UI roots (the screen), UI graphics and controls, sprites, and the scripted objects of the world.</summary>
         private static bool IsVisible(GameObject go)
         {
-            return go.GetComponent<Graphic>() != null || go.GetComponent<Selectable>() != null || go.GetComponent<DisplayableComponent>() != null
+            return (go.transform is RectTransform && go.transform.parent == null) || go.GetComponent<Graphic>() != null || go.GetComponent<Selectable>() != null || go.GetComponent<DisplayableComponent>() != null
                 || go.GetComponent<SpriteRenderer>() != null
                 || (!(go.transform is RectTransform) && go.GetComponents<MonoBehaviour>().Length > 0 && go.transform.position != Vector3.zero);
         }
