@@ -26,9 +26,15 @@ namespace Host
         /// <summary>Something a person sees: UI roots (the screen), UI graphics and controls, sprites, and the scripted objects of the world.</summary>
         private static bool IsVisible(GameObject go)
         {
-            return (go.transform is RectTransform && go.transform.parent == null) || go.GetComponent<Graphic>() != null || go.GetComponent<Selectable>() != null || go.GetComponent<DisplayableComponent>() != null
+            return IsUiRoot(go) || go.GetComponent<Graphic>() != null || go.GetComponent<Selectable>() != null || go.GetComponent<DisplayableComponent>() != null
                 || go.GetComponent<SpriteRenderer>() != null
                 || (!(go.transform is RectTransform) && go.GetComponents<MonoBehaviour>().Length > 0 && go.transform.position != Vector3.zero);
+        }
+
+        /// <summary>A UI root: the screen that the UI is fitted to.</summary>
+        private static bool IsUiRoot(GameObject go)
+        {
+            return go.transform is RectTransform && go.transform.parent == null;
         }
 
         private static bool ShowsAnything(GameObject go)
@@ -79,7 +85,7 @@ namespace Host
             {
                 text.Append(" (").Append(animator.CurrentState).Append(')');
             }
-            if (go.transform is RectTransform && go.transform.parent == null)
+            if (IsUiRoot(go))
             {
                 var size = ((RectTransform)go.transform).rect.size;
                 text.Append(string.Format(CultureInfo.InvariantCulture, " [{0:0.#}x{1:0.#}]", size.x, size.y));
