@@ -66,10 +66,11 @@ namespace Host
             }
         }
 
-        /// <summary>A touch begins over the named object, or over nothing (empty space).</summary>
+        /// <summary>A touch begins over the named object, or over empty space: there it lands on the
+        /// tutorial's full-screen blocker while that is shown, else on nothing.</summary>
         public void Tap(string objectName = null, bool force = false)
         {
-            var target = objectName == null ? null : Find(objectName);
+            var target = objectName != null ? Find(objectName) : Engine.SceneRoots.SelectMany(Walk).FirstOrDefault(g => g.name == "Blocker" && g.activeInHierarchy);
             Input.QueueTouch(target == null ? new GameObject[0] : new[] { target }, force);
             Wait(FrameTime);
         }

@@ -262,7 +262,7 @@ namespace Host
             // ------------------------------------------------------------ windows
             foreach (var window in windows.GetComponentsInChildren<Window>(true))
             {
-                LeaveUnset(window, "_windowAnimator");
+                LeaveUnset(window, "_windowAnimator", "_takeButton");
             }
             var shopScreen = Fill(UiNode("ShopScreen", windows, false));
             shopScreen.transform.SetSiblingIndex(1);
@@ -344,7 +344,10 @@ namespace Host
             Set(tutorial, "_rewardWindowCloseButtonAnimator", kingsClose.GetComponent<Animator>());
             Set(tutorial, "_shopCloseButton", shopClose);
             Set(tutorial, "_openQuestsWindowButton", questsButton.gameObject.AddComponent<Button>());
-            Set(tutorial, "_takeQuestRewardButton", Btn("TakeRewardButton", questRewardWindow.transform, null));
+            var takeQuestReward = Btn("TakeRewardButton", questRewardWindow.transform, null);
+            // The tutorial's listeners on the take button run before the window grants its rewards.
+            Set(questRewardWindow, "_takeButton", takeQuestReward.gameObject.AddComponent<ButtonComponent>());
+            Set(tutorial, "_takeQuestRewardButton", takeQuestReward);
             Set(tutorial, "_closeQuestsRewardWindowButton", questRewardClose.GetComponent<Button>());
             Set(tutorial, "_closeQuestsRewardWindowButtonAnimator", questRewardClose.GetComponent<Animator>());
             Set(tutorial, "_openTowerScreenButton", towerButton);

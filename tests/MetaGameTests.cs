@@ -55,19 +55,25 @@ namespace Tests
         [Fact]
         public void ChestsUnlockOneAtATimeForTheirPriceAndForceTouchStartsTheFreeTutorialUnlock()
         {
+            var folder = FreshGame.NewDataFolder();
             FreshGame.Play(game =>
             {
+                // The tutorial lifts the chest's slot above its blocker; a force touch there unlocks it free.
                 ToStartMenuWithTutorialChest(game);
+                game.Tap("ChestSlot0", force: true);
+                game.Wait(0.5f);
+                Assert.True(GameData.Tutorial.IsFreeLockedChestUsed);
+                Assert.Contains("UnlockInProgressBackground", game.Screen());
+            }, folder);
+            // That step's blocker stays up until the app is launched again.
+            FreshGame.Play(game =>
+            {
+                game.Wait(1);
                 game.Tap();
                 game.Wait(0.5f);
                 GatherChest(game);
                 var price = ChestPanel.Instance.Slots.ElementAt(1).Description.UnlockPrice;
                 Assert.Contains("UnlockPrice \"" + price + "\"", game.Screen());
-
-                game.Tap("ChestSlot0", force: true);
-                game.Wait(0.5f);
-                Assert.True(GameData.Tutorial.IsFreeLockedChestUsed);
-                Assert.Contains("UnlockInProgressBackground", game.Screen());
                 game.Click("ChestSlot1");
                 game.Click("UnlockButton");
                 Assert.Contains("ParallelChestUnlockWindow", game.Screen());
@@ -81,7 +87,7 @@ namespace Tests
                 game.Click("UnlockButton");
                 Assert.Contains("NotEnoughCoins \"Not enough coins\"", game.Screen());
                 Assert.Equal(0, (int)GameData.Resources.Coins.Value);
-            });
+            }, folder);
         }
 
         [Fact]
@@ -111,8 +117,20 @@ namespace Tests
                 game.Click("AdditionalButton[1]");
                 game.Wait(2);
                 Assert.Contains("DailyQuestRewardWindow", game.Screen());
+                Assert.Equal(coins, (int)GameData.Resources.Coins.Value);
+                game.Click("TakeRewardButton");
+                game.Wait(2);
                 Assert.Equal(coins + 100, (int)GameData.Resources.Coins.Value);
                 Assert.Equal(2, game.Screen().Split("DailyQuestView(Clone)").Length - 1);
+
+                // Taken once; a reward window closed before Take still grants as it closes.
+                game.Click("DailyQuestRewardWindow/CloseButton");
+                GameData.Resources.Crowns.Value = 15;
+                game.Click("AdditionalButton[1]");
+                game.Click("AdditionalButton[1]");
+                game.Click("DailyQuestRewardWindow/CloseButton");
+                game.Wait(2);
+                Assert.Equal(coins + 250, (int)GameData.Resources.Coins.Value);
             });
         }
 
@@ -197,6 +215,10 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 ToStartMenuWithTutorialChest(game);
+                // A tap on empty space lands on the blocker and starts no round.
+                game.Tap();
+                Assert.False(GameController.isGameStarted);
+                Assert.Contains("TutorialContent\n    ChestSlot0", game.Screen());
                 Assert.Contains("FreeUnlockLabel \"Free\"", game.Screen());
                 game.Click("ChestSlot0");
                 game.Click("UnlockButton");
@@ -234,6 +256,16 @@ namespace Tests
                 Assert.Contains("QuestsHint", game.Screen());
                 game.Click("QuestsHintAcceptButton");
                 Assert.Equal(TutorialStage.QuestsInProgress, GameData.TutorialStage);
+
+                // A quest bought complete: back on the start menu the tutorial leads to its reward.
+                GameData.Resources.Crowns.Value = 20;
+                game.Click("AdditionalButton[1]");
+                game.Click("DailyQuestsWindow/CloseButton");
+                game.Click("QuestsButton");
+                game.Click("TutorialContent/AdditionalButton");
+                game.Click("TakeRewardButton");
+                Assert.Equal("Quests_Tutorial_Close_Button_Highlighted|1", UnityHelper.Events.Last());
+                game.Click("DailyQuestRewardWindow/CloseButton");
                 AssertEachTutorialStepOnce();
             });
         }
@@ -292,6 +324,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
+                GameData.IsQuestsTutorialComplete = true;
                 Play.ToFirstRound(game);
                 Play.Die(game);
                 game.Click("RestartButton");
@@ -326,6 +359,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
+                GameData.IsQuestsTutorialComplete = true;
                 Play.ToFirstRound(game);
                 Play.Die(game);
                 GameSettings.GameSessionsAmount = 20;
@@ -384,7 +418,7 @@ namespace Tests
                 game.Click("BuildButton");
                 Assert.Equal(1, (int)GameData.Tower.CurrentLevel);
                 Assert.Equal(0, (int)GameData.Resources.Stars.Value);
-                game.Tap("Blocker");
+                game.Tap();
                 Assert.Equal(TutorialStage.TowerGetFreeSpell, GameData.TutorialStage);
                 Assert.Contains("IntroBlock1 [sprite TowerIsland1]", game.Screen());
             });

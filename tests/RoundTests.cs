@@ -144,6 +144,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
+                GameData.IsQuestsTutorialComplete = true;
                 Play.ToFirstRound(game);
                 Play.Die(game);
                 Assert.DoesNotContain("ReviveOffer", game.Screen());
@@ -155,10 +156,13 @@ namespace Tests
                 Play.Die(game);
                 Assert.Contains("ReviveOffer", game.Screen());
                 Assert.DoesNotContain("RestartButton", game.Screen());
+                // The revive tutorial lifts the heart above its blocker, which fades out after the click.
+                game.Wait(1.5f);
                 game.Click("UseHeartButton");
                 Assert.False(GameController.PlayerCharacter.IsDead);
                 Assert.True(GameController.isGameStarted);
                 Assert.True(GameData.Tutorial.IsReviveUsed);
+                game.Wait(1.5f);
                 Play.Dash(game, 1);
                 Assert.Equal(32, GameController.Points);
             });
@@ -169,6 +173,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
+                GameData.IsQuestsTutorialComplete = true;
                 Play.ToFirstRound(game);
                 Play.Dash(game, 3);
                 Play.Die(game);
@@ -250,6 +255,7 @@ namespace Tests
         {
             FreshGame.Play(game =>
             {
+                GameData.IsQuestsTutorialComplete = true;
                 Play.ToFirstRound(game);
                 Play.Die(game);
                 OfferTestDrive(game, "Viking");
