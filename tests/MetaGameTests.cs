@@ -21,7 +21,7 @@ namespace Tests
             game.Wait(0.5f);
             Play.Dash(game, dashes);
             Play.Die(game);
-            game.Click("RestartButton");
+            Assert.True(game.Click("RestartButton"));
             game.Wait(1);
         }
 
@@ -325,6 +325,12 @@ namespace Tests
             FreshGame.Play(game =>
             {
                 GameData.IsQuestsTutorialComplete = true;
+                // One king's gift taken: the fifth session's game over still offers the restart.
+                game.Wait(1);
+                game.Click("ShopButton");
+                game.Click("KingRewardButton");
+                game.Click("KingsChestWindow/CloseButton");
+                game.Click("ShopCloseButton");
                 Play.ToFirstRound(game);
                 Play.Die(game);
                 game.Click("RestartButton");

@@ -99,12 +99,6 @@ namespace Assets.Scripts.UI
                 _recordVideoToggle.Show();
             }
 
-            // At exactly the fifth session with one king chest, nothing more is shown, not even
-            // the restart button.
-            if (GameSettings.GameSessionsAmount == 5 && GameSettings.KingChestsAmount == 1)
-            {
-                return;
-            }
             Debug.Log("Game over show restart button");
             _uiController.ShowBotPanel();
             _restartButton.Show();
