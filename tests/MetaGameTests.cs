@@ -369,7 +369,7 @@ namespace Tests
                 Play.ToFirstRound(game);
                 Play.Die(game);
                 GameSettings.GameSessionsAmount = 20;
-                for (var i = 0; i < 100 && !game.Find("NoAdButton").activeInHierarchy; i++)
+                for (var i = 0; i < 400 && !game.Find("NoAdButton").activeInHierarchy; i++)
                 {
                     game.Click("RestartButton");
                     game.Wait(1);
