@@ -18,10 +18,13 @@ public class AshesPull : MonoBehaviour
 
     void Start()
     {
+        // Items of a pool from an unloaded scene are dropped, and the ring starts over.
+        ObjectList.RemoveAll(o => o == null);
+        _curObjNum = 0;
         for (int i = 0; i < _pullSize; i++)
         {
             ObjectList.Add(Instantiate(Object, Object.transform.position, Quaternion.identity));
-            ObjectList[i].gameObject.transform.parent = gameObject.transform;
+            ObjectList[ObjectList.Count - 1].gameObject.transform.parent = gameObject.transform;
         }
     }
 

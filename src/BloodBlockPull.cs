@@ -15,11 +15,13 @@ public class BloodBlockPull : MonoBehaviour
 
     void Start()
     {
-        
+            // Cubes of a pool from an unloaded scene are dropped, and the ring starts over.
+            BloodsCubeList.RemoveAll(c => c == null);
+            _curBloodNum = 0;
             for (int i = 0; i < 50; i++)
             {
                 BloodsCubeList.Add(Instantiate(BloodCube, BloodCube.transform.position, Quaternion.identity));
-                BloodsCubeList[i].gameObject.transform.parent = gameObject.transform;
+                BloodsCubeList[BloodsCubeList.Count - 1].gameObject.transform.parent = gameObject.transform;
             }
     }
 

@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using Assets.Scripts.Extentions;
 using Assets.Scripts.Game;
@@ -25,6 +26,7 @@ public class RoundProgressView : MonoBehaviour {
 
     public static RoundProgressView Instance;
     private bool _isUpdating;
+    private IEnumerator _updateStartPointer;
 
     [SerializeField] private float _updateTime;
     private float _updateTimer;
@@ -97,7 +99,7 @@ public class RoundProgressView : MonoBehaviour {
         _updateTimer = 0;
 
         // The fill starts half a second after the view appears.
-        MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(0.5f, () => {
+        CoroutinesHolder.AfterSeconds(ref _updateStartPointer, 0.5f, () => {
             _isUpdating = true;
         });
     }
@@ -106,6 +108,7 @@ public class RoundProgressView : MonoBehaviour {
     /// Resets state so the next Show starts from an empty slider with the points label hidden.
     /// </summary>
     public void Hide() {
+        CoroutinesHolder.Stop(ref _updateStartPointer);
         _roundProgressView.SetActive(false);
         _points = 0;
         _isUpdating = false;

@@ -27,13 +27,14 @@ public class SawController : MonoBehaviour {
 	}
 
 	void GoUp() {
+		// Scheduled on the shared holder, so the cycle ends here once this object is destroyed.
+		if (this == null) return;
 		_animator.Play("Up");
-		// Scheduled on the shared holder, so the cycle keeps running after this object is
-		// destroyed.
 		MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(_pauseTop, () => { GoDown(); });
 	}
 
 	void GoDown() {
+		if (this == null) return;
 		_animator.Play("Down");
 		MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(_pauseBot, () => { GoUp(); });
 	}

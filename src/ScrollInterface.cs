@@ -57,7 +57,7 @@ public class ScrollInterface : MonoBehaviour
             if (!selectedSpell.Value.IsPassive)
             {
                 SetSpellIcon(selectedSpell);
-                _beacon.gameObject.SetActive(true);
+                _beacon.gameObject.SetActive(_isReady);
             }
         }
     }

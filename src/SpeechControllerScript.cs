@@ -28,13 +28,15 @@ public class SpeechControllerScript : MonoBehaviour
     public List<AudioClip> HeroLastCries;
     public List<AudioClip> OrkLastCries;
     /// <summary>
-    /// The static lists are never cleared, so each Start that runs appends the clips again.
+    /// Each Start refills the static lists with its own clips.
     /// </summary>
     public static List<AudioClip> HeroLastCriesStatic = new List<AudioClip>();
     public static List<AudioClip> OrkLastCriesStatic = new List<AudioClip>();
 
     void Start()
     {
+        HeroLastCriesStatic.Clear();
+        OrkLastCriesStatic.Clear();
         for (int i = 0; i < HeroLastCries.Count; i++)
         {
             HeroLastCriesStatic.Add(HeroLastCries[i]);

@@ -91,6 +91,59 @@ namespace Tests
         }
 
         [Fact]
+        public void AChestSlotsAdButtonShowsOneAdWhetherShownAtLaunchOrOnceCoinsArrive()
+        {
+            FreshGame.Play(game =>
+            {
+                // A rare chest (300 coins) and an epic one (600) wait in their slots; the player has no coins.
+                GameSettings.GameSessionsAmount = 1;
+                GameData.LockedChests.SetLockedChestRarityBySlotIndex(0, LockedChestRarity.Rare);
+                GameData.LockedChests.GetChestSlotState(0).Value = ChestSlot.SlotState.Occupied;
+                GameData.LockedChests.SetLockedChestRarityBySlotIndex(1, LockedChestRarity.Epic);
+                GameData.LockedChests.GetChestSlotState(1).Value = ChestSlot.SlotState.Occupied;
+                var ads = new System.Collections.Generic.List<string>();
+                Assets.Scripts.Services.Ads.AdManager.AdFinished += ads.Add;
+                game.Wait(1);
+                game.Click("ChestSlot0/AdButton");
+                Assert.Equal(new[] { "ChestUnlockingStartNow0" }, ads);
+                Assert.Equal(ChestSlot.SlotState.UnlockInProgress, GameData.LockedChests.GetChestSlotState(0).Value);
+                game.Pause();
+                game.Clock(121);
+                game.Resume();
+                game.Wait(0.5f);
+
+                // The king's gift brings 200 coins: the epic chest is 400 short, which an ad may cover.
+                game.Click("ShopButton");
+                game.Click("KingRewardButton");
+                game.Click("KingsChestWindow/CloseButton");
+                game.Click("ShopCloseButton");
+                game.Wait(2);
+                game.Click("ChestSlot1/AdButton");
+                Assert.Equal(new[] { "ChestUnlockingStartNow0", "ChestUnlockingStartNow1" }, ads);
+                Assert.Equal(ChestSlot.SlotState.UnlockInProgress, GameData.LockedChests.GetChestSlotState(1).Value);
+            });
+        }
+
+        [Fact]
+        public void AHelmetsTutorialWithoutTheChestsCharacterLeavesTheHelmetsScreenUsable()
+        {
+            FreshGame.Play(game =>
+            {
+                // Two characters are collected, but not the tutorial chest's.
+                GameSettings.GameSessionsAmount = 1;
+                GameData.Characters.Unlock("Ninja");
+                GameData.TutorialStage = TutorialStage.Helmets;
+                game.Wait(1);
+                Assert.Contains("TutorialContent\n    HelmetsButton", game.Screen());
+                game.Click("HelmetsButton");
+                game.Wait(2);
+                Assert.Contains("ArmorWindow", game.Screen());
+                game.Click("CloseHelmetsButton");
+                Assert.DoesNotContain("ArmorWindow", game.Screen());
+            });
+        }
+
+        [Fact]
         public void QuestsCountDashesUpToTheirTargetBlinkAndAFinishedQuestGivesItsReward()
         {
             FreshGame.Play(game =>
@@ -147,6 +200,7 @@ namespace Tests
                 Assert.Contains("PrincessItem", screen);
                 Assert.Contains("BuyPriceLabel \"50\"", screen);
                 game.Click("FayItem/BuyButton");
+                Assert.Contains("TestDriveButton", game.Screen());
                 game.Click("MainButton");
                 Assert.Contains("NotEnoughStars \"Not enough stars\"", game.Screen());
                 game.Click("NotEnoughCrownsScreen/CloseButton");

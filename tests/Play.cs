@@ -21,11 +21,16 @@ namespace Tests
             game.Contact(Hero, "StartTrigger", ContactKind.Exit);
         }
 
-        /// <summary>The hero runs into the saw (a trap); the round ends and its screen has come.</summary>
+        /// <summary>The hero runs into the saw (a trap); the round ends and its screen has come, after the
+        /// quests window that a quest moved on this round may show first, for 3 s.</summary>
         public static void Die(GameSession game)
         {
             game.Contact(GameController.PlayerCharacter.name, "Saw");
             game.Wait(1.5f);
+            if (game.Find("DailyQuestsWindow").activeInHierarchy)
+            {
+                game.Wait(3);
+            }
         }
 
         /// <summary>Dashes: each tap on empty space moves the hero 4 units on.</summary>

@@ -107,6 +107,32 @@ namespace Tests
         }
 
         [Fact]
+        public void APacksTryButtonLendsThatPacksCharacterAfterItsAdAndSetsThatPacksCooldownAlone()
+        {
+            FreshGame.Play(game =>
+            {
+                game.Wait(1);
+                GameData.LockedChests.IncreaseGatheredLockedChestsCount(LockedChestRarity.Common);
+                GameData.LockedChests.IncreaseGatheredLockedChestsCount(LockedChestRarity.Rare);
+                game.Wait(0.1f);
+                game.Find("PremiumPacksView").SetActive(true);
+                game.Click("PremiumPacksView/OpenButton");
+                Assert.Contains("TestDrive\n      TryButton", game.Screen());
+                game.Click("TempOfferWindow/CloseButton");
+
+                game.Clock(48 * 3600 + 1);
+                game.Wait(0.1f);
+                game.Find("PremiumPacksView").SetActive(false);
+                game.Find("PremiumPacksView").SetActive(true);
+                game.Click("PremiumPacksView/OpenButton");
+                game.Click("SummerPackWindow/TestDrive/TryButton");
+                Assert.Equal("Viking", GameData.Characters.TestDriveCharacterId);
+                Assert.True(GameData.PremiumPacks.GetNextTestDriveDateTime("summer_pack") > UnbiasedTime.Instance.Now());
+                Assert.True(GameData.PremiumPacks.GetNextTestDriveDateTime("limited_time_offer") < UnbiasedTime.Instance.Now());
+            });
+        }
+
+        [Fact]
         public void AStorePurchaseIsUnpaidUnlessTheStoreAnswersPaidAndThenCreditsOnce()
         {
             FreshGame.Play(game =>

@@ -27,16 +27,15 @@ namespace Assets.Scripts.Enviroment
 
         private void OnDestroy()
         {
-            // Unregisters only the originally found arrays; children added by SeekNewChilds are
-            // not in them and remain registered.
+            // SeekNewChilds adds the children it registers to these arrays, so all are unregistered.
             DayNightController.RemoveTintableSpriteRenderers(this._sprites);
             DayNightController.RemoveTintableParticleSystems(this._particleSystems);
             DayNightController.RemoveTrailRenderers(this._trailRenderers);
         }
 
         /// <summary>
-        /// Registers children found after Awake; the stored arrays are not updated, so a second
-        /// call registers the same new sprites again.
+        /// Registers children found after Awake and adds them to the stored arrays, so a second
+        /// call registers only children newer still.
         /// </summary>
         public void SeekNewChilds()
         {
@@ -44,18 +43,21 @@ namespace Assets.Scripts.Enviroment
             if (newSprites.Length > 0)
             {
                 DayNightController.AddTintableSpriteRenderers(newSprites);
+                this._sprites = this._sprites.Concat(newSprites).ToArray();
             }
 
             var newParticles = this.GetComponentsInChildren<ParticleSystem>(true).Where(ps => ps.gameObject.tag != "IgnoreDayCycle" && !this._particleSystems.Contains(ps)).ToArray();
             if (newParticles.Length > 0)
             {
                 DayNightController.AddTintableParticleSystems(newParticles);
+                this._particleSystems = this._particleSystems.Concat(newParticles).ToArray();
             }
 
             var newTrailRenderers = this.GetComponentsInChildren<TrailRenderer>(true).Where(tr => tr.gameObject.tag != "IgnoreDayCycle" && !this._trailRenderers.Contains(tr)).ToArray();
             if (newTrailRenderers.Length > 0)
             {
                 DayNightController.AddTrailRenderers(newTrailRenderers);
+                this._trailRenderers = this._trailRenderers.Concat(newTrailRenderers).ToArray();
             }
         }
     }

@@ -952,13 +952,20 @@ namespace Assets.Scripts.Tutorial
 		}
 
 		/// <summary>
-		/// Runs once per subscription. If the tutorial chest's character is not unlocked, the flow
-		/// stops here and the stage stays Helmets.
+		/// Runs once per subscription. If the tutorial chest's character is not unlocked, the
+		/// screen's controls are turned back on, the flow stops here and the stage stays Helmets.
 		/// </summary>
 		private void LevelControllerOnZoomedIn()
 		{
 			LevelController.ZoomedIn -= LevelControllerOnZoomedIn;
-			if (!GameData.Characters.IsUnlocked(GameData.Tutorial.TutorialChestCharacterId, false)) { return; }
+			if (!GameData.Characters.IsUnlocked(GameData.Tutorial.TutorialChestCharacterId, false))
+			{
+				_helmetsScrollRect.enabled = true;
+				_closeHelmetsScreenButton.interactable = true;
+				_buyHelmetButton.interactable = true;
+				_useHelmetButton.interactable = true;
+				return;
+			}
 
 			CoroutinesHolder.Instance.AfterNewAnimationComplete(_helmetsScreenAnimator, () =>
 			{

@@ -212,7 +212,9 @@ namespace Assets.Scripts.UI
             // the flag.
             if(_isNewHighscore)
             {
-                MonoSingleton<CoroutinesHolder>.Instance.AfterSeconds(0.3f,
+                CoroutinesHolder.Stop(ref _showCoroutinePointer);
+                CoroutinesHolder.AfterSeconds(ref _showCoroutinePointer,
+                                                                      0.3f,
                                                                       () =>
                                                                       {
                                                                           Show();
@@ -233,6 +235,7 @@ namespace Assets.Scripts.UI
                     _uiController.DailyQuestsWindow.Show(false);
                     ScoreScript.Instance.gameObject.SetActive(false);
                     RoundProgressView.Instance.Hide();
+                    CoroutinesHolder.Stop(ref _showCoroutinePointer);
 
                     CoroutinesHolder.AfterSeconds(ref _dailyQuestsWindowDisplayCoroutinePointer,
                                                           _dailyQuestUpdatedDisplayTime,

@@ -110,6 +110,7 @@ namespace Assets.Scripts.DailyQuests.Models
         {
             GameController.RoundStarted -= this.OnRoundStartedInternal;
             GameController.RoundFinished -= this.OnRoundFinished;
+            this.OnRoundFinished();
         }
     }
 }

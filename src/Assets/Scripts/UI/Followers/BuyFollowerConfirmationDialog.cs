@@ -40,7 +40,7 @@ namespace Assets.Scripts.UI.Followers
             if (GameData.Followers.NextTestDriveTime < UnbiasedTime.Instance.Now()
                 && MonoSingleton<GameController>.Instance.FollowersTestDriveCounter == 0)
             {
-                _testDriveButton.Hide(false);
+                _testDriveButton.Show();
             }
             else
             {

@@ -125,6 +125,9 @@ namespace Assets.Scripts.UI.LockedChests
             if (State.Value == SlotState.Occupied)
             {
                 _adButton.gameObject.SetActive(IsStartNowByAdAvailable);
+                _adButton.Click -= AdButtonStartNowOnClick;
+                _adButton.Click += AdButtonStartNowOnClick;
+                _adButton.SetTextLable("Start now");
             }
         }
 
@@ -239,9 +242,11 @@ namespace Assets.Scripts.UI.LockedChests
             {
                 _backgrounds[i].SetActive(i == (int)State.Value);
             }
-            // The ad button is hidden first, and each state re-shows it only if its own conditions
-            // hold.
+            // The ad button is hidden and its handlers removed first, and each state re-shows it
+            // only if its own conditions hold.
             _adButton.gameObject.SetActive(false);
+            _adButton.Click -= AdButtonFinishNowOnClick;
+            _adButton.Click -= AdButtonStartNowOnClick;
             switch (State.Value)
             {
                 case SlotState.Empty:

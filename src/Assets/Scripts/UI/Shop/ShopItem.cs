@@ -76,7 +76,7 @@ namespace Assets.Scripts.UI.Shop
             }
 
             // Removes the old handler before the new one is added so Click never fires OnClick
-            // twice.
+            // twice. An item not enabled yet subscribes in OnEnable.
             if (_confirmationDialog != null)
             {
                 Click -= OnClick;
@@ -84,7 +84,7 @@ namespace Assets.Scripts.UI.Shop
 
             _confirmationDialog = confirmationDialog;
 
-            if (_confirmationDialog != null)
+            if (_confirmationDialog != null && isActiveAndEnabled)
             {
                 Click += OnClick;
             }

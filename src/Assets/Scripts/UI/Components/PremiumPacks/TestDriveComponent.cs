@@ -52,7 +52,7 @@ namespace Assets.Scripts.UI.Components.PremiumPacks
             if (string.IsNullOrEmpty(Description.HelmetId) || GameData.Characters.TestDriveCharacterId == Description.HelmetId)
                 _tryButton.Hide(true);
             else
-                _tryButton.Hide(true);
+                _tryButton.Show();
         }
 
         private void OnDisable()
@@ -74,9 +74,8 @@ namespace Assets.Scripts.UI.Components.PremiumPacks
 
         private void AdManagerOnAdFinished(string tag)
         {
-            // Only these pack tags start a trial, and every live instance with a matching tag
-            // reacts to the same finished ad.
-            if (tag.Equals("limited_time_offer") || tag.Equals("starter_pack") || tag.Equals("warrior_pack") || tag.Equals("summer_pack"))
+            // Only these pack tags start a trial, and only in the instance whose pack showed the ad.
+            if (tag == Description.ProductId && (tag.Equals("limited_time_offer") || tag.Equals("starter_pack") || tag.Equals("warrior_pack") || tag.Equals("summer_pack")))
             {
                 // A running trial is stopped first so the new one replaces it rather than
                 // stacking.
