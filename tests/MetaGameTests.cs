@@ -38,6 +38,15 @@ namespace Tests
             game.Wait(1);
         }
 
+        /// <summary>In the shop the player takes the king's gift (200 coins, 5 crowns) and goes back to the start menu.</summary>
+        private static void TakeKingsGift(GameSession game)
+        {
+            game.Click("ShopButton");
+            game.Click("KingRewardButton");
+            game.Click("KingsChestWindow/CloseButton");
+            game.Click("ShopCloseButton");
+        }
+
         /// <summary>Each step of the tutorial flows was taken once: its design event was sent once.</summary>
         private static void AssertEachTutorialStepOnce()
         {
@@ -113,10 +122,7 @@ namespace Tests
                 game.Wait(0.5f);
 
                 // The king's gift brings 200 coins: the epic chest is 400 short, which an ad may cover.
-                game.Click("ShopButton");
-                game.Click("KingRewardButton");
-                game.Click("KingsChestWindow/CloseButton");
-                game.Click("ShopCloseButton");
+                TakeKingsGift(game);
                 game.Wait(2);
                 game.Click("ChestSlot1/AdButton");
                 Assert.Equal(new[] { "ChestUnlockingStartNow0", "ChestUnlockingStartNow1" }, ads);
@@ -381,10 +387,7 @@ namespace Tests
                 GameData.IsQuestsTutorialComplete = true;
                 // One king's gift taken: the fifth session's game over still offers the restart.
                 game.Wait(1);
-                game.Click("ShopButton");
-                game.Click("KingRewardButton");
-                game.Click("KingsChestWindow/CloseButton");
-                game.Click("ShopCloseButton");
+                TakeKingsGift(game);
                 Play.ToFirstRound(game);
                 Play.Die(game);
                 game.Click("RestartButton");
