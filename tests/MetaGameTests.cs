@@ -1,4 +1,4 @@
-// Jobs 13 to 20: the meta game (locked chests, quests, followers, shop, currencies, tutorial flows,
+// The meta game (locked chests, quests, followers, shop, currencies, tutorial flows,
 // game over, sharing), run as a person plays it through the host.
 using System.Linq;
 using Assets.Scripts.Game;

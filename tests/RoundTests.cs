@@ -1,4 +1,4 @@
-// Jobs 1 to 12: the round, run as a person plays it through the host.
+// The round, run as a person plays it through the host.
 using System.Linq;
 using Assets.Scripts.Game;
 using Assets.Scripts.Player.Spells;

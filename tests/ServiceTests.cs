@@ -1,4 +1,4 @@
-// Jobs 21 to 28: the services, run as a person plays through the host, or called as their only caller would.
+// The services, run as a person plays through the host, or called as their only caller would.
 using System;
 using System.Collections.Generic;
 using System.Linq;
