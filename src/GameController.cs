@@ -454,7 +454,7 @@ public class GameController : MonoSingleton<GameController>
             if (secondsPassed > 0)
             {
                 GameData.Resources.Energy.Value = Mathf.Min(
-                    GameData.Resources.Energy.Value + 1 + (int)Mathf.FloorToInt((float)secondsPassed / GameSettings.EnergyRestorePeriod), GameSettings.MaxEnergyCount);
+                    GameData.Resources.Energy.Value + 1 + Mathf.FloorToInt((float)secondsPassed / GameSettings.EnergyRestorePeriod), GameSettings.MaxEnergyCount);
             }
         }
     }
@@ -967,7 +967,7 @@ public class GameController : MonoSingleton<GameController>
 
     public void SetExclam()
     {
-        var exclam = (ExclamScript)Instantiate(Exclam, PlayerCharacter.transform.position, Quaternion.identity);
+        var exclam = Instantiate(Exclam, PlayerCharacter.transform.position, Quaternion.identity);
         exclam.parent = PlayerCharacter;
     }
 

@@ -103,7 +103,7 @@ namespace Assets.Scripts.PushNotificationsSystem
             {
                 // Slot i uses FirstLockedChestNotification + i, so the enum values after it must
                 // be left free for the slots.
-                RegisterNotification((PushNotificationId)(PushNotificationId.FirstLockedChestNotification + chestSlotIndex),
+                RegisterNotification(PushNotificationId.FirstLockedChestNotification + chestSlotIndex,
                     GameData.LockedChests.GetLockedChestRarityBySlotIndex(chestSlotIndex) + " has been unlocked!",
                     GameData.LockedChests.GetUnlockDateTime(chestSlotIndex));
             }
@@ -125,7 +125,7 @@ namespace Assets.Scripts.PushNotificationsSystem
             // reminder scheduled.
             if (GameData.DailyQuests.GetQuestId(questIndex) == -1)
             {
-                RegisterNotification((PushNotificationId)(PushNotificationId.DailyQuestDoneNotification + questIndex),
+                RegisterNotification(PushNotificationId.DailyQuestDoneNotification + questIndex,
                     LocalizationText.GetText("You have received a new quest!"), GameData.DailyQuests.GetNextDailyQuestDateTime(questIndex));
             }
             else
@@ -136,7 +136,7 @@ namespace Assets.Scripts.PushNotificationsSystem
 
         public void CancelQuestNotification(int questIndex)
         {
-            CancelNotification((PushNotificationId)(PushNotificationId.DailyQuestDoneNotification + questIndex));
+            CancelNotification(PushNotificationId.DailyQuestDoneNotification + questIndex);
         }
 
         /// <summary>

@@ -10,6 +10,6 @@ namespace Assets.Scripts.Shop
         /// <summary>
         /// Exposed read-only so callers cannot add or remove entries.
         /// </summary>
-        public static IEnumerable<ShopItemDescription> Data => Instance._data as IEnumerable<ShopItemDescription>;
+        public static IEnumerable<ShopItemDescription> Data => Instance._data;
     }
 }
