@@ -122,7 +122,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 				IsTowerGiftChestOpened = GameData.IsTowerGiftChestOpened,
 				StarsCount = (int) GameData.Resources.Stars.Value,
 				CrownsCount = (int) GameData.Resources.Crowns.Value,
-				TowerPower = (int) GameData.Tower.Power,
+				TowerPower = GameData.Tower.Power,
 				TutorialChestsCount = (byte) GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Tutorial),
 				CommonChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Common),
 				RareChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Rare),
@@ -259,7 +259,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 			// Offsets follow the field sizes: ushort 2 bytes, int 4 bytes, short 2 bytes, bool 1
 			// byte, and DateTime.ToBinary 8 bytes. Moving any of these requires a new
 			// RevisionNumber.
-			CopyData(byteArray, 0, BitConverter.GetBytes((ushort) RevisionNumber));
+			CopyData(byteArray, 0, BitConverter.GetBytes(RevisionNumber));
 			CopyData(byteArray, 2, BitConverter.GetBytes(SummerlandVolcanoHighscore));
 			CopyData(byteArray, 6, BitConverter.GetBytes(GameSessionsAmount));
 			CopyData(byteArray, 10, BitConverter.GetBytes(TowerLevel));
@@ -283,7 +283,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 			CopyData(byteArray, 58, BitConverter.GetBytes(NextDailyCrownsOfferTime.ToBinary()));
 			CopyData(byteArray, 66, BitConverter.GetBytes(TropicsHighscore));
 			
-			// The lengths written here are what FromByteArray reads back as helmetsBinaryLength
+			// The lengths written here are what FromByteArray reads back as followersBinaryLength
 			// and spellsBinaryLength to find the next section.
 			CopyData(byteArray, ByteArraySize, BitConverter.GetBytes((short) (byte) followersBytes.Length));
 			CopyData(byteArray, ByteArraySize + 1, followersBytes);
@@ -322,7 +322,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						IsTowerGiftChestOpened = GameData.IsTowerGiftChestOpened,
 						StarsCount = (int) GameData.Resources.Stars.Value,
 						CrownsCount = (int) GameData.Resources.Crowns.Value,
-						TowerPower = (int) GameData.Tower.Power,
+						TowerPower = GameData.Tower.Power,
 						TutorialChestsCount = (short) GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Tutorial),
 						CommonChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Common),
 						RareChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Rare),
@@ -351,7 +351,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						IsTowerGiftChestOpened = BitConverter.ToBoolean(byteArray, 26),
 						StarsCount = (int) GameData.Resources.Stars.Value,
 						CrownsCount = (int) GameData.Resources.Crowns.Value,
-						TowerPower = (int) GameData.Tower.Power,
+						TowerPower = GameData.Tower.Power,
 						TutorialChestsCount = (short) GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Tutorial),
 						CommonChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Common),
 						RareChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Rare),
@@ -380,7 +380,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						IsTowerGiftChestOpened = BitConverter.ToBoolean(byteArray, 26),
 						StarsCount = BitConverter.ToInt32(byteArray, 27),
 						CrownsCount = BitConverter.ToInt32(byteArray, 31),
-						TowerPower = (int) GameData.Tower.Power,
+						TowerPower = GameData.Tower.Power,
 						TutorialChestsCount = (short) GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Tutorial),
 						CommonChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Common),
 						RareChestsCount = GameData.LockedChests.GetGatheredLockedChestsCountByRarity(UI.LockedChests.LockedChestRarity.Rare),
@@ -458,7 +458,7 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 				// Revision 6 stores a spells bit set at 58 with a length byte at 57, and helmets
 				// follow after that length.
 				case 6:
-				    var helmetsBinaryLength6 = byteArray[57];
+				    var spellsBinaryLength6 = byteArray[57];
 				    
 					return new GameProgress
 					{
@@ -484,14 +484,14 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						NextDailyCrownsOfferTime = GameData.NextDailyCrownsOfferTime,
 						SavedFollowers = GameData.Followers.SavedFollowers,
 						AvailableSpells = ConvertBooleanArrayToDataList(byteArray, 58, GameData.Tower.SpellTypes).ToList(),
-						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, 58 + helmetsBinaryLength6, SerializableCharacters).Select(c => c.Id).ToList(),
+						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, 58 + spellsBinaryLength6, SerializableCharacters).Select(c => c.Id).ToList(),
 						TropicsHighscore = 0
 					};
 				// Revision 7 adds HasSomethingPurchased at 57, and the sections start with a
 				// length byte at 58.
 				case 7:
-				    var helmetsBinaryLength7 = byteArray[58];
-				    var spellsBinaryLength7 = byteArray[58 + helmetsBinaryLength7 + 1];
+				    var followersBinaryLength7 = byteArray[58];
+				    var spellsBinaryLength7 = byteArray[58 + followersBinaryLength7 + 1];
 				    
 				    return new GameProgress
 					{
@@ -516,15 +516,15 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						HasSomethingPurchased = BitConverter.ToBoolean(byteArray, 57),
 						NextDailyCrownsOfferTime = GameData.NextDailyCrownsOfferTime,
 						SavedFollowers = ConvertBooleanArrayToDataList(byteArray, 59, GameData.Followers.FollowerTypes).ToList(),
-						AvailableSpells = ConvertBooleanArrayToDataList(byteArray, 59 + helmetsBinaryLength7 + 1, GameData.Tower.SpellTypes).ToList(),
-						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, 58 + helmetsBinaryLength7 + 1 + 1 + spellsBinaryLength7, SerializableCharacters).Select(c => c.Id).ToList(),
+						AvailableSpells = ConvertBooleanArrayToDataList(byteArray, 59 + followersBinaryLength7 + 1, GameData.Tower.SpellTypes).ToList(),
+						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, 58 + followersBinaryLength7 + 1 + 1 + spellsBinaryLength7, SerializableCharacters).Select(c => c.Id).ToList(),
 						TropicsHighscore = 0
 					};
 				// Revision 8 adds NextDailyCrownsOfferTime at 58 to 65, and the sections start
 				// with a length byte at 66.
 				case 8:
-				    var helmetsBinaryLength8 = byteArray[66];
-				    var spellsBinaryLength8 = byteArray[66 + helmetsBinaryLength8 + 1];
+				    var followersBinaryLength8 = byteArray[66];
+				    var spellsBinaryLength8 = byteArray[66 + followersBinaryLength8 + 1];
 
 				    return new GameProgress
 				    {
@@ -549,16 +549,16 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 					    HasSomethingPurchased = BitConverter.ToBoolean(byteArray, 57),
 					    NextDailyCrownsOfferTime = DateTime.FromBinary(BitConverter.ToInt64(byteArray, 58)),
 					    SavedFollowers = ConvertBooleanArrayToDataList(byteArray, 67, GameData.Followers.FollowerTypes).ToList(),
-					    AvailableSpells = ConvertBooleanArrayToDataList(byteArray, 67 + helmetsBinaryLength8 + 1, GameData.Tower.SpellTypes).ToList(),
-					    AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, 66 + helmetsBinaryLength8 + 1 + 1 + spellsBinaryLength8, SerializableCharacters).Select(c => c.Id).ToList(),
+					    AvailableSpells = ConvertBooleanArrayToDataList(byteArray, 67 + followersBinaryLength8 + 1, GameData.Tower.SpellTypes).ToList(),
+					    AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, 66 + followersBinaryLength8 + 1 + 1 + spellsBinaryLength8, SerializableCharacters).Select(c => c.Id).ToList(),
 					    TropicsHighscore = 0
 				    };
 				// This is the current layout, matching ToByteArray. The length byte at
 				// ByteArraySize sizes the first bit set, and the byte after that set sizes the
 				// second. Helmets take the rest of the block.
 				default:
-				    var helmetsBinaryLength = byteArray[ByteArraySize];
-				    var spellsBinaryLength = byteArray[ByteArraySize + helmetsBinaryLength + 1];
+				    var followersBinaryLength = byteArray[ByteArraySize];
+				    var spellsBinaryLength = byteArray[ByteArraySize + followersBinaryLength + 1];
 				    
 					return new GameProgress
 					{
@@ -584,8 +584,8 @@ namespace Assets.Scripts.Services.ProgressSavingSystem
 						NextDailyCrownsOfferTime = DateTime.FromBinary(BitConverter.ToInt64(byteArray, 58)),
 						TropicsHighscore = BitConverter.ToInt32(byteArray, 66),
 						SavedFollowers = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1, GameData.Followers.FollowerTypes).ToList(),
-						AvailableSpells = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1 + helmetsBinaryLength + 1, GameData.Tower.SpellTypes).ToList(),
-						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1 + helmetsBinaryLength + 1 + spellsBinaryLength, SerializableCharacters).Select(c => c.Id).ToList()
+						AvailableSpells = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1 + followersBinaryLength + 1, GameData.Tower.SpellTypes).ToList(),
+						AvailableHelmetsIds = ConvertBooleanArrayToDataList(byteArray, ByteArraySize + 1 + followersBinaryLength + 1 + spellsBinaryLength, SerializableCharacters).Select(c => c.Id).ToList()
 					};
 			}
 		}
