@@ -9,7 +9,7 @@ using UnityEngine.Rendering;
 public class BoulderPartsPullScript : MonoBehaviour
 {
     static List<BloodScript> BoulderPartList = new List<BloodScript>();
-    static int _curBloodNum;
+    static int _curPartNum;
 
     [SerializeField] private BloodScript BoulderPart;
 
@@ -32,18 +32,18 @@ public class BoulderPartsPullScript : MonoBehaviour
     /// count + 1 parts are fired, for example count 4 fires 5 parts. The counter wraps at the end
     /// of the list.
     /// </summary>
-    public static void BloodSpawn(int count, Vector3 pos)
+    public static void Spawn(int count, Vector3 pos)
     {
         {
             for (int i = 0; i <= count; i++)
             {
-                _curBloodNum++;
-                BoulderPartList[_curBloodNum].transform.position = pos;
-                BoulderPartList[_curBloodNum].gameObject.SetActive(true);
-                BoulderPartList[_curBloodNum].Shot();
-                if (_curBloodNum == BoulderPartList.Count - 1)
+                _curPartNum++;
+                BoulderPartList[_curPartNum].transform.position = pos;
+                BoulderPartList[_curPartNum].gameObject.SetActive(true);
+                BoulderPartList[_curPartNum].Shot();
+                if (_curPartNum == BoulderPartList.Count - 1)
                 {
-                    _curBloodNum = 0;
+                    _curPartNum = 0;
                 }
             }
         }

@@ -26,7 +26,7 @@ public class BoulderScript : MonoBehaviour
         var hero = other.GetComponent<CharacterController>();
         if (hero != null && hero.IsDashing)
         {
-            BoulderPartsPullScript.BloodSpawn(_partsAmount, transform.position);
+            BoulderPartsPullScript.Spawn(_partsAmount, transform.position);
             Destroyed.SafeInvoke(this);
             Destroy(gameObject);
         }
