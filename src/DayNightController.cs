@@ -130,18 +130,18 @@ public class DayNightController : MonoSingleton<DayNightController>
 
         // Normalised time in the current part, normally 0 to 1; Length must be above zero or this
         // divides by zero.
-        var eTTN = this._elapsedTime / this.CurrentDayPart.Length;
-        // Only one part is skipped per frame; a frame longer than a part leaves eTTN above 1 until
+        var normalizedTime = this._elapsedTime / this.CurrentDayPart.Length;
+        // Only one part is skipped per frame; a frame longer than a part leaves normalizedTime above 1 until
         // later frames catch up.
-        if (eTTN > 1f)
+        if (normalizedTime > 1f)
         {
             this._elapsedTime -= this.CurrentDayPart.Length;
-            eTTN--;
+            normalizedTime--;
             
             this.SetupNextDayPart();
         }
         
-        var colorEffectValue = this.CurrentDayPart.ColorEffectCurve.Evaluate(eTTN);
+        var colorEffectValue = this.CurrentDayPart.ColorEffectCurve.Evaluate(normalizedTime);
         this._currentSkyColor = Color.Lerp(this._previousSkyColor, this.CurrentDayPart.SkyColor, colorEffectValue);
         this._currentSkyBottomColor = Color.Lerp(this._previousSkyBottomColor, this.CurrentDayPart.SkyBottomColor, colorEffectValue);
         this._currentSpritesColor = Color.Lerp(this._previousSpritesColor, this.CurrentDayPart.SpritesColor, colorEffectValue);
@@ -151,7 +151,7 @@ public class DayNightController : MonoSingleton<DayNightController>
         this._skyMaterial.SetColor(this._skyMaterialTargetColorPropertyId, this._currentSkyColor);
         this._skyMaterial.SetColor(this._skyMaterialBaseColorPropertyId, this._currentSkyBottomColor);
 
-        this._skyMaterial.SetFloat(this._skyMaterialGradientOffsetPropertyId, this.CurrentDayPart.GradientOffset.Evaluate(eTTN));
+        this._skyMaterial.SetFloat(this._skyMaterialGradientOffsetPropertyId, this.CurrentDayPart.GradientOffset.Evaluate(normalizedTime));
 
         for (var i = 0; i < this._tintableSpriteRenderers.Count; i++)
         {
@@ -166,7 +166,7 @@ public class DayNightController : MonoSingleton<DayNightController>
                 this._tintableSpriteRenderers[i].color.a < 1f ? new Color(currentSpritesColor.r, currentSpritesColor.g, currentSpritesColor.b, this._tintableSpriteRenderers[i].color.a) : currentSpritesColor;
         }
 
-        var particlesEff = this.CurrentDayPart.ParticlesEffectCurve.Evaluate(eTTN);
+        var particlesEff = this.CurrentDayPart.ParticlesEffectCurve.Evaluate(normalizedTime);
         foreach (var keyValue in this._tintableParticleSystems)
         {
             if (keyValue.Key == null)
@@ -180,7 +180,7 @@ public class DayNightController : MonoSingleton<DayNightController>
             main.startColor = Color.Lerp(keyValue.Value, currentSpritesColor, particlesEff);
         }
 
-        var trailEff = this.CurrentDayPart.TrailEffectCurve.Evaluate(eTTN);
+        var trailEff = this.CurrentDayPart.TrailEffectCurve.Evaluate(normalizedTime);
         foreach (var keyValue in this._tintableTrailRenderers)
         {
             if (keyValue.Key == null)
@@ -205,25 +205,25 @@ public class DayNightController : MonoSingleton<DayNightController>
         // at least four parts for the cloud cases to differ.
         if (this._currentDayPartIndex == 0)
         {
-            this._skyMaterial.SetColor(this._skyMaterialStarsColorPropertyId, new Color(this._starsColor.r, this._starsColor.g, this._starsColor.b, this._starsDisappearanceAlpha.Evaluate(eTTN)));
+            this._skyMaterial.SetColor(this._skyMaterialStarsColorPropertyId, new Color(this._starsColor.r, this._starsColor.g, this._starsColor.b, this._starsDisappearanceAlpha.Evaluate(normalizedTime)));
             cloudsAlpha = 0f;
 
-            nightObjectsAlpha = this._nightBaloonsDisappearanceAlpha.Evaluate(eTTN);
+            nightObjectsAlpha = this._nightBaloonsDisappearanceAlpha.Evaluate(normalizedTime);
         }
         else if (this._currentDayPartIndex == 1)
         {
-            cloudsAlpha = this._cloudsAppearanceAlpha.Evaluate(eTTN);
+            cloudsAlpha = this._cloudsAppearanceAlpha.Evaluate(normalizedTime);
         }
         else if (this._currentDayPartIndex == this.DayPartDescriptions.Length - 2)
         {
-            cloudsAlpha = this._cloudsDisappearanceAlpha.Evaluate(eTTN);
+            cloudsAlpha = this._cloudsDisappearanceAlpha.Evaluate(normalizedTime);
         }
         else if (this._currentDayPartIndex == this.DayPartDescriptions.Length - 1)
         {
-            this._skyMaterial.SetColor(this._skyMaterialStarsColorPropertyId, new Color(this._starsColor.r, this._starsColor.g, this._starsColor.b, this._starsAppearanceAlpha.Evaluate(eTTN)));
+            this._skyMaterial.SetColor(this._skyMaterialStarsColorPropertyId, new Color(this._starsColor.r, this._starsColor.g, this._starsColor.b, this._starsAppearanceAlpha.Evaluate(normalizedTime)));
             cloudsAlpha = 0f;
 
-            nightObjectsAlpha = this._nightBaloonsAppearanceAlpha.Evaluate(eTTN);
+            nightObjectsAlpha = this._nightBaloonsAppearanceAlpha.Evaluate(normalizedTime);
         }
 
         // Night balloons stay fully transparent outside the first and last parts.

@@ -54,7 +54,7 @@ public class ShopController : MonoBehaviour
     private void OnEnable()
     {
         // false means the grid is built only if it is empty.
-        PurchaserOnInitialized(flag: false);
+        PurchaserOnInitialized(isInitialized: false);
         _kingRewardButton.Click += KingRewardButtonOnClick;
     }
 
@@ -77,9 +77,9 @@ public class ShopController : MonoBehaviour
     /// When true, the purchaser has finished initializing: the grid is rebuilt once so prices can
     /// be read, and later notices are ignored.
     /// </summary>
-    private void PurchaserOnInitialized(bool flag)
+    private void PurchaserOnInitialized(bool isInitialized)
     {
-        if (flag)
+        if (isInitialized)
         {
             Purchaser.Initialized -= PurchaserOnInitialized;
             foreach (var shopItem in _shopItems)

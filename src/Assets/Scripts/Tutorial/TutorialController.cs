@@ -165,7 +165,7 @@ namespace Assets.Scripts.Tutorial
         /// Sibling index of the followers object before it is moved one step back during the
         /// followers flow. It is restored when the followers window closes.
         /// </summary>
-        int _flowersIndex;
+        int _followersSiblingIndex;
 
         [Header("Adventure portal")]
         [SerializeField]
@@ -331,7 +331,7 @@ namespace Assets.Scripts.Tutorial
 					    // controls they lift live there.
 					    if (StartMenuScreen.IsShown && !GameController.isGameStarted)
 					    {
-						    var item = MonoSingleton<GameController>.Instance.UIController.FollowersWindow.GetComponentsInChildren<FollowersWindowItem>(true).FirstOrDefault(item2 => item2.FollowerData != null && item2.FollowerData.Key == FollowerType.Princess);
+						    var item = MonoSingleton<GameController>.Instance.UIController.FollowersWindow.GetComponentsInChildren<FollowersWindowItem>(true).FirstOrDefault(windowItem => windowItem.FollowerData != null && windowItem.FollowerData.Key == FollowerType.Princess);
 						    if (item != null)
 						    {
 							    var selector = item.GetComponentInChildren<ToggleComponent>(true);
@@ -349,11 +349,11 @@ namespace Assets.Scripts.Tutorial
                                         _blocker.Animator.speed = 1;
                                         _openFollowersWindowButton.Click += OpenFollowersButtonOnClick;
 									    HighlightObject(_openFollowersWindowButton.transform);
-                                        _flowersIndex = _FollowersGameobjec.transform.GetSiblingIndex();
+                                        _followersSiblingIndex = _FollowersGameobjec.transform.GetSiblingIndex();
                                         // The followers object is moved one step back for the
                                         // length of the flow. CloseFollowersWindowButtonOnClick
-                                        // puts it back at _flowersIndex.
-                                        _FollowersGameobjec.transform.SetSiblingIndex(_flowersIndex - 1);
+                                        // puts it back at _followersSiblingIndex.
+                                        _FollowersGameobjec.transform.SetSiblingIndex(_followersSiblingIndex - 1);
 									    GameAnalytics.NewDesignEvent("Followers_Tutorial_Open_Window_Button_Highlighted", "1");
 								    });
 							    }
@@ -560,7 +560,7 @@ namespace Assets.Scripts.Tutorial
 
         private void CloseFollowersWindowButtonOnClick(ButtonComponent buttonComponent)
         {
-            _FollowersGameobjec.transform.SetSiblingIndex(_flowersIndex);
+            _FollowersGameobjec.transform.SetSiblingIndex(_followersSiblingIndex);
             _closeFollowersWindowButton.Click -= CloseFollowersWindowButtonOnClick;
             RemoveObjectHighlight(_closeFollowersWindowButton.transform);
             GameAnalytics.NewDesignEvent("Followers_Tutorial_Finished", "1");
@@ -647,7 +647,7 @@ namespace Assets.Scripts.Tutorial
 		    }
 
 			HighlightObject(_closeChestWindowButton.transform);
-			_closeChestWindowButton.onClick.AddListener(CloseChestHelmetButtonOnClick);
+			_closeChestWindowButton.onClick.AddListener(CloseChestWindowButtonOnClick);
             _blocker.Animator.Play("SlowAppearance", -1, 0);
             // The fade is held at its first frame for two seconds before it plays.
             _blocker.Animator.speed = 0;
@@ -696,9 +696,9 @@ namespace Assets.Scripts.Tutorial
 		    }
 		}
 
-		private void CloseChestHelmetButtonOnClick()
+		private void CloseChestWindowButtonOnClick()
 		{
-			_closeChestWindowButton.onClick.RemoveListener(CloseChestHelmetButtonOnClick);
+			_closeChestWindowButton.onClick.RemoveListener(CloseChestWindowButtonOnClick);
 			RemoveObjectHighlight(_closeChestWindowButton.transform);
 			HideBlocker();
 			// Closing the chest window re-runs the launcher, which may start the helmets flow set
@@ -1115,16 +1115,16 @@ namespace Assets.Scripts.Tutorial
 		{
 			if (_phantomButtons.ContainsKey(originalGameObject))
 			{
-				var originalRectTransfrom = originalGameObject.GetComponent<RectTransform>();
-				var cloneRectTransfrom = _phantomButtons[originalGameObject].GetComponent<RectTransform>();
-				if (originalRectTransfrom != null && cloneRectTransfrom != null)
+				var originalRectTransform = originalGameObject.GetComponent<RectTransform>();
+				var cloneRectTransform = _phantomButtons[originalGameObject].GetComponent<RectTransform>();
+				if (originalRectTransform != null && cloneRectTransform != null)
 				{
-					originalRectTransfrom.sizeDelta = new Vector2(cloneRectTransfrom.rect.width, cloneRectTransfrom.rect.height);
-					originalRectTransfrom.anchorMin = cloneRectTransfrom.anchorMin;
-					originalRectTransfrom.anchorMax = cloneRectTransfrom.anchorMax;
-					originalRectTransfrom.offsetMax = cloneRectTransfrom.offsetMax;
-					originalRectTransfrom.offsetMin = cloneRectTransfrom.offsetMin;
-					originalRectTransfrom.anchoredPosition = cloneRectTransfrom.anchoredPosition;
+					originalRectTransform.sizeDelta = new Vector2(cloneRectTransform.rect.width, cloneRectTransform.rect.height);
+					originalRectTransform.anchorMin = cloneRectTransform.anchorMin;
+					originalRectTransform.anchorMax = cloneRectTransform.anchorMax;
+					originalRectTransform.offsetMax = cloneRectTransform.offsetMax;
+					originalRectTransform.offsetMin = cloneRectTransform.offsetMin;
+					originalRectTransform.anchoredPosition = cloneRectTransform.anchoredPosition;
 				}
 
 				UnityEngine.Object.Destroy(_phantomButtons[originalGameObject]);

@@ -118,9 +118,9 @@ namespace Assets.Scripts.Services.Ads
 		/// <summary>
 		/// Public entry so external finish callbacks reach the same handler.
 		/// </summary>
-		public void RewardedVideoFinished (bool isRewardedVideo)
+		public void RewardedVideoFinished (bool isSuccess)
 		{
-		    OnRewardedVideoFinished(isRewardedVideo);
+		    OnRewardedVideoFinished(isSuccess);
 		}
         
         public void ShowInterstitialAd()

@@ -38,10 +38,10 @@ namespace Assets.Scripts.UI.Effects
 
         public event Action<ResourceElement, int> Arrived;
 
-        public void Initialize(ResourceType resourceType, RectTransform traget, int actualResourceValue)
+        public void Initialize(ResourceType resourceType, RectTransform target, int actualResourceValue)
         {
             _actualResourceValue = actualResourceValue;
-            _targetRectTransform = traget;
+            _targetRectTransform = target;
             _startTimestamp = Time.unscaledTime;
             _resourceType = resourceType;
             // Update stays off from Awake until this call, so movement never starts without a

@@ -79,12 +79,12 @@ namespace Assets.Scripts.UI.Effects
             // four elements of 5, 5, 5 and 8. An amount smaller than resourcePerElement spawns
             // nothing, and zero per element throws.
             var elementsCount = resourceAmount / resourcePerElement;
-            var remainderElementsCount = resourceAmount % resourcePerElement;
+            var remainder = resourceAmount % resourcePerElement;
             var result = new List<ResourceElement>();
             for (int i = 0; i < elementsCount; i++)
             {
                 // A null from an unknown type is not checked here and fails on the next line.
-                var newElement = GetResourceElement(resourceType, resourcePerElement + (i == elementsCount - 1 ? remainderElementsCount : 0));
+                var newElement = GetResourceElement(resourceType, resourcePerElement + (i == elementsCount - 1 ? remainder : 0));
                 result.Add(newElement);
                 newElement.transform.SetParent(spawnOrigin, false);
                 newElement.transform.localScale = Vector3.one;
