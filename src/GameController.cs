@@ -865,9 +865,9 @@ public class GameController : MonoSingleton<GameController>
         }
     }
 
-    public static void AddCoin(int CoinsNum)
+    public static void AddCoin(int coinsNum)
     {
-        Coins += CoinsNum;
+        Coins += coinsNum;
     }
 
     /// <summary>
@@ -957,12 +957,12 @@ public class GameController : MonoSingleton<GameController>
         GameData.Characters.Use(GameData.Characters.SelectedCharacterId);
     }
 
-    public void SetIntroBlock(int _introBlockNum)
+    public void SetIntroBlock(int introBlockNum)
     {
         IsIntroPlaying = false;
         IsIntroPlayed = false;
-        IntroBlock = _introBlockNum;
-        LevelController.Instance.NewTowerLevel = _introBlockNum;
+        IntroBlock = introBlockNum;
+        LevelController.Instance.NewTowerLevel = introBlockNum;
     }
 
     public void SetExclam()
@@ -974,8 +974,7 @@ public class GameController : MonoSingleton<GameController>
     #region Follower methods
 
     /// <summary>
-    /// isFirstTimeSave is set only when the princess has never been saved. It is never cleared in
-    /// the code shown.
+    /// isFirstTimeSave is set only when the princess has never been saved. It is never cleared.
     /// </summary>
     public void FollowerSaving()
     {

@@ -266,9 +266,9 @@ namespace Assets.Scripts.PremiumPacks
         /// The only place that keeps the persisted id list, the shown list and the event in step.
         /// Repeating the current state does nothing and fires no event.
         /// </summary>
-        public static void SetPremiumPackAvailability(PremiumPackDescription description, bool flag)
+        public static void SetPremiumPackAvailability(PremiumPackDescription description, bool isAvailable)
         {
-            if (flag)
+            if (isAvailable)
             {
                 if (!Instance.AvailablePackDescriptions.Contains(description))
                 {
