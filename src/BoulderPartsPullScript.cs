@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Rendering;
 
 /// <summary>
-/// Same 50-slot ring pool, used for boulder fragments.
+/// The same 50-slot ring pool as BloodBlockPull, used for boulder fragments.
 /// </summary>
 public class BoulderPartsPullScript : MonoBehaviour
 {
